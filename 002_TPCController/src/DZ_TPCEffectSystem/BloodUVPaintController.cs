@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TPC_Controller;
 using TPC_Controller.DZInteractiveObject;
 using UnityEngine;
 

@@ -1,0 +1,6 @@
+namespace BattleGenerator
+{
+    public class BattleSPCommandMatch : BattleStartParams
+    {
+    }
+}

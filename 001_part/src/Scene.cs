@@ -1,0 +1,5 @@
+// Сцены игры (имя сцены = имя члена).
+public enum Scene
+{
+    MainMenu
+}

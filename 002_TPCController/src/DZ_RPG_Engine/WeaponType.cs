@@ -1,0 +1,12 @@
+namespace DZ_RPG_Engine
+{
+    public enum WeaponType
+    {
+        oneHand,
+        twoHand,
+        shield,
+        Throwing,
+        Primart = oneHand,
+        Secondary = shield
+    }
+}

@@ -1,0 +1,9 @@
+// Part of the Unity engine stand-in: Scene, the name and build index of a loaded scene.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+    }
+}

@@ -1,0 +1,12 @@
+// Part of the Unity engine stand-in: Rigidbody, its settings only (no simulation).
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        public float mass = 1f;
+        public float drag;
+        public bool useGravity = true;
+        public bool isKinematic;
+        public Vector3 velocity;
+    }
+}

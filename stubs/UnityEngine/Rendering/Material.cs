@@ -1,0 +1,12 @@
+// Part of the Unity engine stand-in: Material, a plain data holder (loadable as a JSON asset).
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        public Color color = Color.white;
+        public Texture mainTexture;
+
+        public Material() { }
+        public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
+    }
+}
