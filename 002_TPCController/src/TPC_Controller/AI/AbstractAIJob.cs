@@ -1,3 +1,4 @@
+using UnityEngine;
 using TPC_Controller.DZInteractiveObject;
 
 namespace TPC_Controller.AI
@@ -40,5 +41,37 @@ namespace TPC_Controller.AI
         }
 
         public abstract void Update(float deltaTime);
+
+        private PathFinderHelper _pathFinder;
+
+        /// <summary> Steers toward the point along PathFinderHelper's path. </summary>
+        protected void WalkTo(Vector3 point)
+        {
+            if (_pathFinder == null)
+                _pathFinder = new PathFinderHelper(Human.ObjTransform);
+            Steer(_pathFinder.GetNavMoveDirectionToPoint(point), 1);
+        }
+
+        /// <summary>
+        /// Turns toward the direction and walks at most at forward while facing it; zero stops.
+        /// </summary>
+        protected void Steer(Vector3 direction, float forward)
+        {
+            var move = Human.Actions.Moving.Move;
+            if (move == null)
+                return;
+            Vector3 local = Human.ObjTransform.InverseTransformDirection(direction).normalized;
+            move.TurnAxis = local.z > 0 ? local.x : local.x > 0 ? 1 : -1;
+            if (local == Vector3.zero)
+                move.TurnAxis = 0;
+            move.ForwardAxis = forward * Mathf.Max(0, local.z);
+            move.StrafeAxis = 0;
+        }
+
+        /// <summary> Distance to the point along the ground. </summary>
+        protected float DistanceTo(Vector3 point)
+        {
+            return Vector3.ProjectOnPlane(point - Human.ObjTransform.position, Human.ObjTransform.up).magnitude;
+        }
     }
 }

@@ -11,7 +11,10 @@ namespace TPC_Controller.AI
 
         public override void Update(float deltaTime)
         {
-            throw new System.NotImplementedException("#6");
+            if (DistanceTo(Point) < 1)
+                Break();
+            else
+                WalkTo(Point);
         }
     }
 }
