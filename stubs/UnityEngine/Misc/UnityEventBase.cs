@@ -9,8 +9,6 @@ namespace UnityEngine.Events
     {
         [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-        public int GetPersistentEventCount() { return m_PersistentCalls == null ? 0 : m_PersistentCalls.Count; }
-
         protected void InvokePersistent(object[] args)
         {
             if (m_PersistentCalls == null) return;

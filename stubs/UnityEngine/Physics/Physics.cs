@@ -9,12 +9,10 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int AllLayers = -1;
-        public static bool queriesHitTriggers = true;
 
         static IEnumerable<Collider> Candidates(int layerMask)
         {
-            return Collider.All.ToArray().Where(c => c.Queryable && (layerMask & (1 << c.gameObject.layer)) != 0
-                && (queriesHitTriggers || !c.isTrigger));
+            return Collider.All.ToArray().Where(c => c.Queryable && (layerMask & (1 << c.gameObject.layer)) != 0);
         }
 
         // Every collider the sphere (radius 0 = a ray) sweeps into within maxDistance, nearest first.
@@ -51,18 +49,10 @@ namespace UnityEngine
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(ray.origin, ray.direction, maxDistance, layerMask);
-        }
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(origin, 0, direction, maxDistance, layerMask, false).ToArray();
-        }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
         }
 
         public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class Rigidbody : Component
     {
-        public float mass = 1f;
         public float drag;
         public bool useGravity = true;
         public bool isKinematic;

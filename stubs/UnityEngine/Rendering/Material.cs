@@ -5,8 +5,5 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Texture mainTexture;
-
-        public Material() { }
-        public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material material;
 
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-
         public Bounds bounds
         {
             get
