@@ -1,3 +1,4 @@
+using TPC_Controller.DZInteractiveObject;
 using UnityEngine;
 
 namespace TPC_Controller
@@ -9,7 +10,11 @@ namespace TPC_Controller
 	{
 		public TPCAbstractAbility Init (Transform body)
 		{
-			throw new System.NotImplementedException ("#4");
+			var human = new Human (new DataTPC (body, body.GetComponent<Animator> ()), body);
+			body.gameObject.AddComponent<InteractiveObjectDestroyer> ().IntrObject = human;
+			var ragdoll = new TPCAbilityRagdoll (human);
+			var moving = new TPCAbilityMoveOnGround (human, ragdoll);
+			return new TPCAbilityManager (human, ragdoll, moving, new TPCAbilityJumping (human, moving), new TPCAbilityMeleeWeapon (human, ragdoll));
 		}
 	}
 }

@@ -20,5 +20,23 @@ namespace TPC_Controller
 		public virtual void OnAnimatorMove (float deltaTime)
 		{
 		}
+
+		private System.Collections.Generic.List<TPCAbstractAction> _published = new System.Collections.Generic.List<TPCAbstractAction> ();
+
+		/// <summary>
+		/// Keeps the action published exactly while canAct is true.
+		/// </summary>
+		protected void Publish (TPCAbstractAction action, bool canAct)
+		{
+			if (canAct == _published.Contains (action))
+				return;
+			if (canAct) {
+				_published.Add (action);
+				OnActionAddedDelegate (action);
+			} else {
+				_published.Remove (action);
+				OnActionRemovedDelegate (action);
+			}
+		}
 	}
 }

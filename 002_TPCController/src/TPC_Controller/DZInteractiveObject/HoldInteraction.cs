@@ -50,8 +50,7 @@ namespace TPC_Controller.DZInteractiveObject {
         }
 
         protected override void VirtualBreak() {
-            // Runs before this hold leaves the list, so it may still count its own sword type.
-            CalculateTargetHoldType();
+            CalculateTargetHoldType(false);
 
             if (TakingType == TakingTypes.onBody) {
                 SubmessiveObject.ObjTransform.parent = null;
@@ -68,11 +67,11 @@ namespace TPC_Controller.DZInteractiveObject {
                 _meleeWeapon.CurrentBlockPower = Mathf.MoveTowards(_meleeWeapon.CurrentBlockPower, _meleeWeapon.MaxBlockPower, MathFunctions.WeaponBlockRegeneration(deltaTime, _meleeWeapon.MaxBlockPower));
         }
 
-        private void CalculateTargetHoldType() {
+        private void CalculateTargetHoldType(bool countThis = true) {
             HoldAnimationTypes targetType = HoldAnimationTypes.neutral;
             // The last sword hold found decides the pose; otherwise neutral.
             foreach (Interaction interaction in MasterObject.ActiveInteractions) {
-                if (interaction is HoldInteraction) {
+                if (interaction is HoldInteraction && (countThis || interaction != this)) {
                     if ((interaction as HoldInteraction).HoldType == HoldAnimationTypes.oneHandSword || (interaction as HoldInteraction).HoldType == HoldAnimationTypes.twoHandSword) {
                         targetType = (interaction as HoldInteraction).HoldType;
                     }

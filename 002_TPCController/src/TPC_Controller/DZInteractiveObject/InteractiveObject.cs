@@ -98,12 +98,13 @@ namespace TPC_Controller.DZInteractiveObject {
         }
 
         /// <summary>
-        /// Iterates the live list by index; an interaction removed during its own Update shifts the
-        /// next one into its slot, which is then skipped this frame.
+        /// Runs each interaction still listed once; a hit is listed by the attacker too, but only the
+        /// body it is done to runs it.
         /// </summary>
         public virtual void Update(float deltaTime) {
-            for (int i = 0; i < _activeInteractions.Count; i++) {
-                _activeInteractions[i].Update(deltaTime);
+            foreach (var interaction in ActiveInteractions) {
+                if (_activeInteractions.Contains(interaction) && (!(interaction is DamageInteraction) || interaction.SubmessiveObject == this))
+                    interaction.Update(deltaTime);
             }
         }
 

@@ -1,0 +1,36 @@
+using TPC_Controller.DZInteractiveObject;
+
+namespace TPC_Controller
+{
+	/// <summary>
+	/// The body's root ability: passes the children's actions on and, each fixed step, updates the
+	/// Human (its interactions) and then every child.
+	/// </summary>
+	public class TPCAbilityManager : TPCAbstractAbility
+	{
+		private Human _human;
+		private TPCAbstractAbility[] _abilities;
+
+		public TPCAbilityManager (Human human, params TPCAbstractAbility[] abilities)
+		{
+			_human = human;
+			_abilities = abilities;
+		}
+
+		public override void OnStart ()
+		{
+			foreach (var a in _abilities) {
+				a.OnActionAddedDelegate = action => OnActionAddedDelegate (action);
+				a.OnActionRemovedDelegate = action => OnActionRemovedDelegate (action);
+				a.OnStart ();
+			}
+		}
+
+		public override void OnFixedUpdate (float deltaTime)
+		{
+			_human.Update (deltaTime);
+			foreach (var a in _abilities)
+				a.OnFixedUpdate (deltaTime);
+		}
+	}
+}
