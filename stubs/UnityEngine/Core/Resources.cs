@@ -112,6 +112,13 @@ namespace UnityEngine
                 var t = a.GetType(name);
                 if (t != null) return t;
             }
+            // a referenced assembly (Plugins) may not be loaded yet
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies().ToArray())
+                foreach (var r in a.GetReferencedAssemblies())
+                {
+                    var t = Assembly.Load(r).GetType(name);
+                    if (t != null) return t;
+                }
             throw new TypeLoadException("No type " + name);
         }
 
