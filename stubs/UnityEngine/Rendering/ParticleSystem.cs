@@ -15,7 +15,8 @@ namespace UnityEngine
 
         internal override void EngineFrame(float dt)
         {
-            if (_emitted) return;
+            // Unity starts scripts made during the frame before its updates: the burst waits for its own.
+            if (_emitted || GetComponents<MonoBehaviour>().Any(m => m.enabled && !m._started)) return;
             _emitted = true;
             if (burstCount > 0) Emit(burstCount);
         }

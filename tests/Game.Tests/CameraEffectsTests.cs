@@ -1,0 +1,163 @@
+using System.Linq;
+using AdapterRPGtoTPC;
+using DZ_RPG_Engine;
+using DZ_TPCEffectSystem;
+using TPC_Controller;
+using TPC_Controller.DZInteractiveObject;
+using UnityEngine;
+using UnityStandardAssets.CrossPlatformInput;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CameraEffectsTests : GameTest
+    {
+        static HumanCharacter Hc(float strength = 10)
+        {
+            var hc = new HumanCharacter(Vector3.zero, Quaternion.identity, 0, 100, 1000) { MaxSterngth = strength };
+            hc.ClosedOnHuman.TryCarryObject(CarringType.inRightHand, RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.oneHand));
+            return hc;
+        }
+
+        // Places the body and turns its AI off, so only the test acts.
+        static Human Place(Transform body, Vector3 pos, float yaw)
+        {
+            body.position = pos;
+            body.rotation = Quaternion.Euler(0, yaw, 0);
+            foreach (var b in body.GetComponents<MonoBehaviour>())
+                if (b is AICharacterAdapter || b is UserCharacterAdapter) b.enabled = false;
+            return (Human)InteractiveObject.Get(body);
+        }
+
+        static Transform[] Clones(string name) => Object.FindObjectsOfType<Transform>().Where(t => t.name == name + "(Clone)").ToArray();
+
+        static int Paints(Human h) => iRobi.UVPaint.Painted.Count(p => p.target == h.ObjTransform.gameObject);
+
+        static int Paints(MeleeWeapon w) => iRobi.UVPaint.Painted.Count(p => p.target == w.ObjTransform.gameObject);
+
+        static Transform Spine(Human h) => h.Data.AnimatorTPC.GetBoneTransform(HumanBodyBones.Spine);
+
+        [Fact]
+        public void RigFollowsThePlayerTurnsTakesFightAndWallOffsetsAndShowsKills()
+        {
+            CrossPlatformInputManager.SetAxis("Vertical", 0);
+            CrossPlatformInputManager.SetAxis("Horizontal", 0);
+            new GameObject("player").AddComponent<PlayerSpawnPoint>();
+            var points = new GameObject("enemies").AddComponent<SpawnPoint>();
+            JsonUtility.FromJsonOverwrite("{\"_count\": 0, \"_fraction\": 2}", points);
+            var rb = Hc();
+            points.Spawn(rb);
+            var rig = Object.Instantiate(Resources.Load<GameObject>("Prefabs/CameraRig")).transform;
+            Engine.Step();
+            var p = Place(TPCStaticActionListner.TPCHuman.ObjTransform, Vector3.zero, 0);
+            var b = Place(RPGGOTransformsManager.GetTransform(rb), new Vector3(0, 0, 20), 180);
+            Transform pivot = rig.Find("Pivot"), cam = Camera.main.transform, head = GameObject.FindGameObjectWithTag("Player").transform;
+            Engine.Run(2);
+            Assert.True(Vector3.Distance(rig.position, head.position) < 0.01f);
+            Assert.Equal(rig.Find("Pivot/Exterior").localPosition, cam.localPosition);
+
+            CrossPlatformInputManager.SetAxis("Horizontal", 1);
+            Engine.Run(0.5f);
+            CrossPlatformInputManager.SetAxis("Horizontal", 0);
+            Assert.InRange(rig.eulerAngles.y, 60, 120);
+
+            // A look target within 7: a fight offset 20 degrees aside; none: free again.
+            b.ObjTransform.position = new Vector3(0, 0, 4);
+            var user = p.ObjTransform.GetComponent<UserController>();
+            user.LookTarget = b.ObjTransform;
+            Engine.Run(1);
+            Assert.Equal(20, Quaternion.Angle(pivot.localRotation, Quaternion.identity), 1);
+            user.LookTarget = null;
+            Engine.Run(1);
+            Assert.Equal(0, Quaternion.Angle(pivot.localRotation, Quaternion.identity), 1);
+
+            var wall = new GameObject("Wall");
+            wall.AddComponent<BoxCollider>().size = new Vector3(10, 10, 0.2f);
+            wall.transform.rotation = rig.rotation;
+            wall.transform.position = rig.position - rig.forward * 2.5f;
+            Engine.Run(0.1f);
+            Assert.Equal(rig.Find("Pivot/Interior").localPosition, cam.localPosition);
+            wall.transform.position = rig.position - rig.forward * 1.5f;
+            Engine.Run(0.1f);
+            Assert.Equal(rig.Find("Pivot/FaceView").localPosition, cam.localPosition);
+            Object.Destroy(wall);
+            Engine.Run(1.5f);
+            Assert.Equal(rig.Find("Pivot/Exterior").localPosition, cam.localPosition);
+
+            // The player kills: time slows to 0.15 for 0.3 s while the camera turns to the victim.
+            user.LookTarget = b.ObjTransform;
+            b.ObjTransform.position = new Vector3(1, 0, 1.3f);
+            Engine.Run(1);
+            rb.CurrentHealth = 1;
+            var hips = b.Data.AnimatorTPC.GetBoneTransform(HumanBodyBones.Hips);
+            p.Actions.Attacks.AnyAttack.StartAction(null);
+            Engine.Run(0.5f);
+            Assert.Equal(0.15f, Time.timeScale);
+            Assert.False(pivot.GetComponent<CameraAutoOffseter>().enabled);
+            float angle = Vector3.Angle(cam.forward, hips.position - cam.position);
+            Engine.Run(1);
+            Assert.True(Vector3.Angle(cam.forward, hips.position - cam.position) < angle - 2);
+            Engine.Run(1.2f);
+            Assert.Equal(1, Time.timeScale);
+            Assert.True(pivot.GetComponent<CameraAutoOffseter>().enabled);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void HitsBleedByDamagePaintFourTimesBlocksSparkAndAllOfItClears()
+        {
+            iRobi.UVPaint.Painted.Clear();
+            Object.Instantiate(Resources.Load<GameObject>("Prefabs/Effects"));
+            Human a = Place(SpawnerRPGObjects.Spawn(Hc()).ObjTransform, Vector3.zero, 0);
+            Human b = Place(SpawnerRPGObjects.Spawn(Hc()).ObjTransform, new Vector3(0, 0, 1.2f), 180);
+            Human c = Place(SpawnerRPGObjects.Spawn(Hc(30)).ObjTransform, new Vector3(0, 0, -1.2f), 0);
+            Engine.Run(0.1f);
+            var sword = a.ActiveInteractions.OfType<HoldInteraction>().Select(i => i.SubmessiveObject).OfType<MeleeWeapon>().First();
+            a.Actions.Attacks.AnyAttack.StartAction(null);
+            Engine.Run(0.55f);
+            // A hit of 2 bleeds small at the hit point; the blood flies back onto the striker.
+            var blood = Clones("BloodSmall").Single();
+            Assert.Same(Spine(b), blood.parent);
+            Assert.Equal(Spine(b).position, blood.position);
+            Assert.Equal(1, Paints(b));
+            Assert.Equal(1, Paints(sword));
+            Assert.True(Paints(a) > 0);
+            var decal = Clones("BloodDecal").Single();
+            Assert.Same(a.ObjTransform, decal.parent);
+            Assert.NotNull(decal.GetComponent<MeshFilter>().mesh);
+
+            c.Actions.Attacks.AnyAttack.StartAction(null);
+            Engine.Run(0.5f);
+            Assert.Same(Spine(a), Clones("BloodBig").Single().parent);
+            Engine.Run(2);
+            Assert.Empty(Clones("BloodSmall").Concat(Clones("BloodBig")));
+
+            for (int i = 0; i < 5; i++)
+            {
+                a.Actions.Attacks.AnyAttack.StartAction(null);
+                Engine.Run(1.1f);
+            }
+            Assert.Equal(4, Paints(b));
+            Assert.Equal(4, Paints(sword));
+            Engine.Run(1);
+
+            b.Actions.Attacks.BlockStart.StartAction(null);
+            a.Actions.Attacks.AnyAttack.StartAction(null);
+            Engine.Run(0.6f);
+            Assert.Single(Clones("Sparks"));
+            Assert.Empty(Clones("BloodSmall"));
+            Engine.Run(0.5f);
+            Assert.Empty(Clones("Sparks"));
+            Engine.Run(9);
+            Assert.Empty(Clones("BloodDecal"));
+
+            Engine.Run(85);
+            Assert.Equal(4, Paints(b));
+            Engine.Run(10);
+            Assert.Equal(0, Paints(b));
+            Assert.Equal(0, Paints(sword));
+            Assert.False(BloodUVPaintController.ObjectsPaintedCount.ContainsKey(b.ObjTransform.gameObject));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
