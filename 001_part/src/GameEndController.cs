@@ -18,6 +18,7 @@ public class GameEndController : MonoBehaviour
     private GameObject[] _hideOnEnd = new GameObject[0];
 
     public GameObject RateAppDialogPrefab;
+    public GameObject ReviveDialogPrefab;
 
     private HumanCharacter _userChar;
 
@@ -28,6 +29,18 @@ public class GameEndController : MonoBehaviour
     void Start()
     {
         BattleGenerator.StaticBattleGenerator.OnFinish += OnFinish;
+
+        var battleParams = BattleGenerator.StaticBattleGenerator.CurrentBattleParams;
+        ReviveCharacterDialog.GoldCost = battleParams == null ? 0 : battleParams.ResultHandler.GoldForWin / 2;
+        ReviveCharacterDialog.ShowedCount = 0;
+        ReviveCharacterDialog.AdAvailible = true;
+        AdapterRPGtoTPC.HumanAdapter.OnKillingHum += OnKillingHum;
+    }
+
+    private void OnKillingHum(HumanCharacter killer, HumanCharacter killed)
+    {
+        if (!_isGameEnded && killed.ControlledByPlayer)
+            Instantiate(ReviveDialogPrefab);
     }
 
     public void TogglePause()
@@ -61,6 +74,7 @@ public class GameEndController : MonoBehaviour
     {
         DZTimeScale.TimeScaleManager.Remove(_scaleLimit);
         BattleGenerator.StaticBattleGenerator.OnFinish -= OnFinish;
+        AdapterRPGtoTPC.HumanAdapter.OnKillingHum -= OnKillingHum;
     }
 
     private void Win()

@@ -18,12 +18,6 @@ public class InAppsManager : MonoBehaviour
         OnStartManager?.Invoke();
     }
 
-    public bool Buy(string productId)
-    {
-        Debug.Log("InApps: " + productId + " not bought (unpaid)");
-        return false;
-    }
-
     public void Close()
     {
         Destroy(gameObject);
