@@ -49,6 +49,7 @@ namespace Game.Tests
 
         static GameObject Hud()
         {
+            new GameObject("fps").AddComponent<FpsWatcher>();
             var hud = Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/BattleHUD"));
             Engine.Step();
             return hud;
