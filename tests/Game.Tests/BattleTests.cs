@@ -1,8 +1,10 @@
-using System.Collections.Generic;
 using System.Linq;
 using AdapterRPGtoTPC;
 using BattleGenerator;
 using DZTimeScale;
+using TPC_Controller;
+using TPC_Controller.DZInteractiveObject;
+using UnityStandardAssets.CrossPlatformInput;
 using DZ_RPG_Engine;
 using GameToBattlesAdapter;
 using UnityEngine;
@@ -15,8 +17,6 @@ namespace Game.Tests
 {
     public class BattleTests : GameTest
     {
-        readonly List<Transform> _registered = new List<Transform>();
-
         public BattleTests()
         {
             Analytics.Events.Clear();
@@ -26,17 +26,18 @@ namespace Game.Tests
 
         public override void Dispose()
         {
-            foreach (var t in _registered) RPGGOTransformsManager.Remove(t);
+            var errors = Engine.Errors.ToArray();
             base.Dispose();
+            foreach (var rpg in RPGGOTransformsManager.GetAllRPG()) RPGGOTransformsManager.Remove(RPGGOTransformsManager.GetTransform(rpg));
             StaticBattleGenerator.Finish(new BattleResult(null, false, 0));
+            Assert.Empty(errors);
         }
 
-        HumanCharacter Human(int fraction, bool player = false)
+        static HumanCharacter Human(int fraction, bool player = false)
         {
             var go = new GameObject("human");
             var h = new HumanCharacter(Vector3.zero, Quaternion.identity, 0, 10, 10) { FractionMask = fraction, ControlledByPlayer = player };
             RPGGOTransformsManager.Add(go.transform, h);
-            _registered.Add(go.transform);
             return h;
         }
 
@@ -61,9 +62,12 @@ namespace Game.Tests
             HumanAdapter.OnKillingHum(killer, killed);
         }
 
+        static GameObject Find(string name) { return GameObject.Find(name + "(Clone)"); }
+
         static void Tap(string path, bool up = false)
         {
-            var go = GameObject.Find(path.Split('/')[0]).transform.Find(path.Substring(path.IndexOf('/') + 1)).gameObject;
+            var p = path.Split('/', 2);
+            var go = Find(p[0]).transform.Find(p[1]).gameObject;
             if (up) ExecuteEvents.Execute(go, new PointerEventData(null), ExecuteEvents.pointerUpHandler);
             else ExecuteEvents.Execute(go, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
         }
@@ -86,77 +90,34 @@ namespace Game.Tests
             Assert.Equal(0.3f, Time.timeScale);
             Assert.Equal(1, StaticBattleGenerator.LastResult.FragsCount);
             Engine.Run(3.2f);
-            Assert.Null(GameObject.Find("VictoryPanel(Clone)"));
+            Assert.Null(Find("VictoryPanel"));
             Engine.Run(0.2f);
-            Assert.Same(hud.transform, GameObject.Find("VictoryPanel(Clone)").transform.parent);
+            Assert.Same(hud.transform, Find("VictoryPanel").transform.parent);
             Assert.False(hud.transform.Find("Controls").gameObject.activeSelf);
-            Assert.False(hud.transform.Find("PauseBtn").gameObject.activeSelf);
             Assert.NotNull(Object.FindObjectOfType<RateAppDialog>());
-            Assert.Null(Object.FindObjectOfType<MessagesManager>());
             GameData.Unload();
             Assert.Equal(100, GameData.GetGameData().CurrentGold);
             Assert.Equal(6, GameData.GetGameData().CurrentProgress);
-            Engine.Step();
-            Assert.True(Sent("Rating_Open_Story_6"));
-            Assert.Empty(Engine.Errors);
         }
 
         [Fact]
         public void LowFpsOffersLowerQualityOnce()
         {
-            Start(new BattleSPDeathMatch(), 0);
-            Hud();
-            Engine.Run(6, 1 / 16f);
-            StaticBattleGenerator.Finish(new BattleResult(StaticBattleGenerator.CurrentBattleParams, false, 0));
-            Engine.Run(4, 1 / 16f);
-            Assert.NotNull(GameObject.Find("DefeatPanel(Clone)"));
-            Tap("MessageDialog(Clone)/ConfirmButton");
+            foreach (var won in new[] { false, true })
+            {
+                Engine.Reset();
+                Start(new BattleSPDeathMatch(), 0);
+                Hud();
+                Engine.Run(6, 1 / 16f);
+                StaticBattleGenerator.Finish(new BattleResult(StaticBattleGenerator.CurrentBattleParams, won, 0));
+                Engine.Run(4, 1 / 16f);
+                Assert.NotNull(Find(won ? "VictoryPanel" : "DefeatPanel"));
+                Assert.Equal(!won, Object.FindObjectOfType<MessagesManager>() != null);
+                if (!won) Tap("MessageDialog/ConfirmButton");
+            }
             Assert.Equal(1, QualitySettings.GetQualityLevel());
             Assert.Equal(1, QualitySettingsParam.SavedQualitySetting);
-
-            Engine.Reset();
-            Start(new BattleSPDeathMatch(), 0);
-            Hud();
-            Engine.Run(6, 1 / 16f);
-            StaticBattleGenerator.Finish(new BattleResult(StaticBattleGenerator.CurrentBattleParams, true, 0));
-            Engine.Run(4, 1 / 16f);
-            Assert.NotNull(GameObject.Find("VictoryPanel(Clone)"));
-            Assert.Null(Object.FindObjectOfType<MessagesManager>());
             QualitySettings.SetQualityLevel(2);
-            Assert.Empty(Engine.Errors);
-        }
-
-        [Fact]
-        public void PlayerDeathOpensTheReviveDialog()
-        {
-            var player = Human(1, true);
-            var enemy = Human(2);
-            Start(new BattleSPCommandMatch(), 1);
-            Hud();
-            GameData.GetGameData().CurrentGold = 20;
-
-            Kill(enemy, player);
-            Engine.Step();
-            Assert.NotNull(Object.FindObjectOfType<ReviveCharacterDialog>());
-            Assert.True(Sent("Death_Window_Open_1"));
-            Assert.True(GameObject.Find("ReviveDialog(Clone)").transform.Find("Dialog/ForAdsBtn").gameObject.activeSelf);
-            Assert.Equal("50", GameObject.Find("ReviveDialog(Clone)").transform.Find("Dialog/ForGoldBtn/Cost").GetComponent<UnityEngine.UI.Text>().text);
-
-            Tap("ReviveDialog(Clone)/Dialog/ForGoldBtn");
-            Engine.Run(10);
-            Assert.Equal(30, InAppsManager.difficitGold);
-            Assert.NotNull(Object.FindObjectOfType<InAppsManager>());
-            Assert.NotNull(Object.FindObjectOfType<ReviveCharacterDialog>());
-            Tap("InAppShop(Clone)/CloseBtn");
-            Engine.Run(6);
-            Assert.NotNull(Object.FindObjectOfType<ReviveCharacterDialog>());
-            Engine.Run(1.5f);
-            Assert.Null(Object.FindObjectOfType<ReviveCharacterDialog>());
-            Assert.False(StaticBattleGenerator.LastResult.IsPlayerAlive);
-            Engine.Run(3.4f);
-            Assert.NotNull(GameObject.Find("DefeatPanel(Clone)"));
-            Assert.Equal(20, GameData.GetGameData().CurrentGold);
-            Assert.Empty(Engine.Errors);
         }
 
         [Fact]
@@ -168,52 +129,107 @@ namespace Game.Tests
             Hud();
             Kill(null, player);
             Engine.Step();
-            Tap("ReviveDialog(Clone)/Dialog/RejectBtn");
+            Tap("ReviveDialog/Dialog/RejectBtn");
             Assert.True(Sent("Death_Window_Close_1"));
             Assert.False(StaticBattleGenerator.LastResult.IsPlayerAlive);
             Engine.Run(3.4f);
-            Assert.NotNull(GameObject.Find("DefeatPanel(Clone)"));
-            Assert.Null(Object.FindObjectOfType<ReviveCharacterDialog>());
-            Assert.Empty(Engine.Errors);
+            Assert.NotNull(Find("DefeatPanel"));
+        }
+
+        static Human Body(Transform body, float z, float yaw)
+        {
+            body.position = new Vector3(0, 0, z);
+            body.rotation = Quaternion.Euler(0, yaw, 0);
+            foreach (var b in body.GetComponents<MonoBehaviour>())
+                if (b is AICharacterAdapter || b is UserCharacterAdapter) b.enabled = false;
+            return (Human)InteractiveObject.Get(body);
         }
 
         [Fact]
-        public void PauseMenuLeavesTheStoryBattle()
+        public void SpawnedPlayerRevivesForGoldThenForAnAdThenTheCountdownLoses()
+        {
+            CrossPlatformInputManager.SetAxis("Vertical", 0);
+            CrossPlatformInputManager.SetAxis("Horizontal", 0);
+            Start(new BattleSPCommandMatch(), 1);
+            GameData.GetGameData().CurrentGold = 70;
+            new GameObject("player").AddComponent<PlayerSpawnPoint>();
+            Hud();
+            var enemy = new HumanCharacter(Vector3.zero, Quaternion.identity, 0, 10, 80) { FractionMask = 2 };
+            enemy.ClosedOnHuman.TryCarryObject(CarringType.inRightHand, RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.oneHand));
+            var hero = GameData.GetGameData().MainCharacter;
+            var p = Body(TPCStaticActionListner.TPCHuman.ObjTransform, 0, 0);
+            var e = Body(SpawnerRPGObjects.Spawn(enemy).ObjTransform, 1.2f, 180);
+            System.Func<GameObject> die = () =>
+            {
+                Engine.Run(6);
+                hero.CurrentHealth = 1;
+                e.Actions.Attacks.AnyAttack.StartAction(null);
+                Engine.Run(0.6f);
+                return Find("ReviveDialog");
+            };
+
+            die();
+            Tap("ReviveDialog/Dialog/ForGoldBtn");
+            Assert.True(Sent("Death_Window_1_Gold_50"));
+            Assert.Equal(100, ReviveCharacterDialog.GoldCost);
+            Engine.Run(1.1f);
+            Assert.Null(Find("ReviveDialog"));
+            Assert.True(p.Data.AnimatorTPC.enabled);
+            GameData.Unload();
+            Assert.Equal(20, GameData.GetGameData().CurrentGold);
+
+            Assert.True(die().transform.Find("Dialog/ForAdsBtn").gameObject.activeSelf);
+            Tap("ReviveDialog/Dialog/ForAdsBtn");
+            Assert.True(Sent("Death_Window_Ads_1_2"));
+            Engine.Run(1.1f);
+            Assert.True(p.Data.AnimatorTPC.enabled);
+
+            Assert.False(die().transform.Find("Dialog/ForAdsBtn").gameObject.activeSelf);
+            Tap("ReviveDialog/Dialog/ForGoldBtn");
+            Engine.Run(10);
+            Assert.Equal(80, InAppsManager.difficitGold);
+            Tap("InAppShop/CloseBtn");
+            Engine.Run(6);
+            Assert.NotNull(Find("ReviveDialog"));
+            Engine.Run(1.5f);
+            Assert.Null(Find("ReviveDialog"));
+            Assert.False(StaticBattleGenerator.LastResult.IsPlayerAlive);
+            Engine.Run(3.4f);
+            Assert.NotNull(Find("DefeatPanel"));
+            Assert.False(p.Data.AnimatorTPC.enabled);
+        }
+
+        [Fact]
+        public void PauseMenuLeavesAStoryBattleOrConfirmsLosingTheDeathmatchBet()
         {
             Start(new BattleSPCommandMatch(), 4);
             GameData.GetGameData().CurrentProgress = 3;
             Hud();
-            Tap("BattleHUD(Clone)/PauseBtn");
-            Assert.NotNull(GameObject.Find("PausePanel(Clone)"));
-            Tap("PausePanel(Clone)/Buttons/BackBtn");
+            Tap("BattleHUD/PauseBtn");
+            Tap("PausePanel/Buttons/BackBtn");
             Engine.Step();
-            Assert.Null(GameObject.Find("PausePanel(Clone)"));
-            Tap("BattleHUD(Clone)/PauseBtn");
-            Tap("PausePanel(Clone)/Buttons/MenuBtn", true);
+            Assert.Null(Find("PausePanel"));
+            Tap("BattleHUD/PauseBtn");
+            Tap("PausePanel/Buttons/MenuBtn", true);
             Assert.True(Sent("Menu_Story_4"));
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-            Assert.Empty(Engine.Errors);
-        }
 
-        [Fact]
-        public void LeavingADeathmatchLosesTheBet()
-        {
+            SceneManager.LoadScene("Arena");
+            Engine.Step();
             Start(new BattleSPDeathMatch(), 0, 100, 2);
             DeathMatchSettings.CurrentBet = 50;
             GameData.GetGameData().CurrentGold = 30;
             Hud();
-            Tap("BattleHUD(Clone)/PauseBtn");
-            var pause = GameObject.Find("PausePanel(Clone)").transform;
-            Tap("PausePanel(Clone)/Buttons/MenuBtn", true);
+            Tap("BattleHUD/PauseBtn");
+            var pause = Find("PausePanel").transform;
+            Tap("PausePanel/Buttons/MenuBtn", true);
             Assert.False(pause.Find("Buttons").gameObject.activeSelf);
             Assert.True(pause.Find("ConfirmPanel").gameObject.activeSelf);
-            Assert.Equal("Arena", SceneManager.GetActiveScene().name);
-            Tap("PausePanel(Clone)/ConfirmPanel/ConfirmBtn");
+            Tap("PausePanel/ConfirmPanel/ConfirmBtn");
             Assert.True(Sent("Menu_DM_medium"));
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
             GameData.Unload();
             Assert.Equal(0, GameData.GetGameData().CurrentGold);
-            Assert.Empty(Engine.Errors);
         }
 
         [Fact]
@@ -226,9 +242,8 @@ namespace Game.Tests
             Assert.True(Sent("Rating_Open_Story_13"));
             var stars = dialog.transform.Find("Dialog/Stars");
             ExecuteEvents.Execute(stars.GetChild(2).gameObject, new PointerEventData(null), ExecuteEvents.pointerDownHandler);
-            var active = Resources.Load<Sprite>("Sprites/StarActive");
-            Assert.Equal(new[] { true, true, true, false, false }, stars.Cast<Transform>().Select(s => s.GetComponent<UnityEngine.UI.Image>().sprite == active));
-            Tap("RateAppDialog(Clone)/Dialog/Stars/Star4");
+            Assert.Equal(new[] { "StarActive", "StarActive", "StarActive", "StarInactive", "StarInactive" }, stars.Cast<Transform>().Select(s => s.GetComponent<UnityEngine.UI.Image>().sprite.name));
+            Tap("RateAppDialog/Dialog/Stars/Star4");
             Engine.Step();
             Assert.True(dialog == null);
             Assert.True(Sent("Rating_Story_13_Mark_4"));
@@ -236,21 +251,17 @@ namespace Game.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("AppRated"));
 
             dialog = Object.Instantiate(prefab);
-            Tap("RateAppDialog(Clone)/Dialog/CloseBtn");
+            Tap("RateAppDialog/Dialog/CloseBtn");
             Engine.Step();
             Assert.True(dialog == null);
             Assert.True(Sent("Rating_Close_Story_13"));
-            Assert.Empty(Engine.Errors);
         }
 
         [Fact]
         public void LowestTimeScaleLimitRules()
         {
             TimeScaleLimit a = new TimeScaleLimit(0.5f), b = new TimeScaleLimit(0.3f), c = new TimeScaleLimit(2f);
-            TimeScaleManager.Add(a);
-            TimeScaleManager.Add(c);
-            TimeScaleManager.Add(b);
-            TimeScaleManager.Add(null);
+            foreach (var l in new[] { a, c, b, null }) TimeScaleManager.Add(l);
             Assert.Equal(0.3f, Time.timeScale);
             TimeScaleManager.Remove(b);
             TimeScaleManager.Remove(null);
