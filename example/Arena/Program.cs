@@ -33,7 +33,7 @@ static class Program
             options[args[i]] = value;
             i++;
         }
-        Engine.Log = line => { if (line.StartsWith("Error") || line.StartsWith("Exception")) Console.WriteLine("  [log] " + line); };
+        Engine.Log = line => { if (line.StartsWith("Error") || line.StartsWith("Exception")) Console.WriteLine("  [log] " + line.Split('\n')[0]); };
         UnityEngine.Random.InitState((int)options["--seed"]);
 
         var gameData = GameData.GetGameData();
