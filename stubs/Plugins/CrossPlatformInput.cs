@@ -37,11 +37,6 @@ namespace UnityStandardAssets.CrossPlatformInput
             return _buttons.TryGetValue(name, out var b) && InFrame(b.downSet, ref b.downFrame);
         }
 
-        public static bool GetButtonUp(string name)
-        {
-            return _buttons.TryGetValue(name, out var b) && InFrame(b.upSet, ref b.upFrame);
-        }
-
         public static void SetButtonDown(string name)
         {
             var b = Get(name);

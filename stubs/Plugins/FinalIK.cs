@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace RootMotion.FinalIK
 {
-    public enum FullBodyBipedEffector { Body, LeftShoulder, RightShoulder, LeftThigh, RightThigh, LeftHand, RightHand, LeftFoot, RightFoot }
+    public enum FullBodyBipedEffector { LeftHand, RightHand }
 
     public class IKEffector
     {

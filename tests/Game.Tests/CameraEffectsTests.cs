@@ -141,9 +141,11 @@ namespace Game.Tests
             Assert.Equal(4, Paints(sword));
             Engine.Run(1);
 
+            // Strength 5 hits for 1 after 0.67 s, which the sword's block absorbs.
+            ((HumanCharacter)RPGGOTransformsManager.GetRPGGO(a.ObjTransform)).MaxSterngth = 5;
             b.Actions.Attacks.BlockStart.StartAction(null);
             a.Actions.Attacks.AnyAttack.StartAction(null);
-            Engine.Run(0.6f);
+            Engine.Run(0.8f);
             Assert.Single(Clones("Sparks"));
             Assert.Empty(Clones("BloodSmall"));
             Engine.Run(0.5f);

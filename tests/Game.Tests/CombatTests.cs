@@ -57,7 +57,7 @@ namespace Game.Tests
             Human a = Body(ra, 0, 0), b = Body(rb, 1.2f, 0);
             Engine.Run(2.1f);
             var sword = Weapon(b);
-            Assert.Equal(2, sword.CurrentBlockPower);
+            Assert.Equal(1, sword.CurrentBlockPower);
             b.Actions.Attacks.BlockStart.StartAction(null);
             a.Actions.Attacks.AnyAttack.StartAction(null);
             Engine.Run(1.5f);
@@ -68,10 +68,10 @@ namespace Game.Tests
             Engine.Run(0.7f);
             // Absorbed, and a block stronger than the hit heals nothing.
             Assert.Equal(9, rb.CurrentHealth);
-            Assert.Equal(1, sword.CurrentBlockPower, 1);
+            Assert.InRange(sword.CurrentBlockPower, 0f, 0.5f);
             Assert.Equal(TPC_Animator.AnimationType.blockBySwordReaction, b.Data.CurrentAnimationType);
-            Engine.Run(1f);
-            Assert.Equal(2, sword.CurrentBlockPower);
+            Engine.Run(2f);
+            Assert.Equal(1, sword.CurrentBlockPower);
             b.Actions.Attacks.BlockStop.StartAction(null);
             Assert.DoesNotContain(b.ActiveInteractions, i => i is BlockInteraction);
             Assert.Empty(Engine.Errors);

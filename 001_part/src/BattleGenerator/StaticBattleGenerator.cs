@@ -41,7 +41,7 @@ namespace BattleGenerator
                 if (human != null && human.ControlledByPlayer)
                     player = human;
             }
-            if (player == null)
+            if (player == null || player.CurrentHealth <= 0)
                 return;
 
             // Бой выигран, когда не осталось живых персонажей чужих фракций.

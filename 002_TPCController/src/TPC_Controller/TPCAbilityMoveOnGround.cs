@@ -53,8 +53,10 @@ namespace TPC_Controller
 		{
 			bool canMove = CanMove ();
 			Publish (_move, canMove);
-			if (!canMove)
+			if (!canMove) {
+				_dodgeTimeLeft = 0;
 				return;
+			}
 
 			Transform body = _human.Data.TransformTPC;
 			if (_dodgeTimeLeft > 0) {

@@ -6,12 +6,9 @@ namespace UnityEngine
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float Seconds; public WaitForSeconds(float seconds) { Seconds = seconds; } }
     public sealed class WaitForSecondsRealtime : YieldInstruction { internal float Seconds; public WaitForSecondsRealtime(float time) { Seconds = time; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal readonly MonoBehaviour Owner;
         internal readonly IEnumerator Routine;
         internal bool Done;
         double _scaledDue = double.MinValue, _realDue = double.MinValue;
@@ -19,7 +16,7 @@ namespace UnityEngine
         Coroutine _waitFor;
         IEnumerator _nested;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { Owner = owner; Routine = routine; }
+        internal Coroutine(IEnumerator routine) { Routine = routine; }
 
         internal bool Ready
         {

@@ -72,8 +72,12 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in SceneObjects.ToArray()) if (!go._destroyed && go.transform.parent == null) DestroyNow(go);
-            SceneObjects.Clear();
+            while (SceneObjects.Count > 0)
+            {
+                var go = SceneObjects[0];
+                if (!go._destroyed) DestroyNow(go.transform.root.gameObject);
+                SceneObjects.Remove(go);
+            }
             _destroys.Clear();
             Errors.Clear();
             Time.Reset();
@@ -89,7 +93,7 @@ namespace UnityEngine
             return r;
         }
 
-        static void Guard(Action a)
+        internal static void Guard(Action a)
         {
             try { a(); }
             catch (Exception e) { Report(e); }
@@ -202,13 +206,9 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float fixedTime { get; internal set; }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         internal static void Advance(float dt)
         {

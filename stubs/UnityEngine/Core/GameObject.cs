@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -29,7 +28,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return _transform; } }
-        public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf { get { return _activeSelf; } }
@@ -37,7 +35,6 @@ namespace UnityEngine
         {
             get { return _activeSelf && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); }
         }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -82,7 +79,6 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return _components.Where(c => !c._destroyed && c is T).Cast<T>().ToArray(); }
-        public Component[] GetComponents(Type type) { return _components.Where(c => !c._destroyed && type.IsInstanceOfType(c)).ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _transform.CollectChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _transform.FindInParent<T>(); }
@@ -91,19 +87,12 @@ namespace UnityEngine
         {
             return Engine.SceneObjects.FirstOrDefault(g => !g._destroyed && g.activeInHierarchy && g.tag == tag);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.SceneObjects.Where(g => !g._destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
-        }
         public static GameObject Find(string name)
         {
             return Engine.SceneObjects.FirstOrDefault(g => !g._destroyed && g.activeInHierarchy && g.name == name);
         }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -115,10 +104,6 @@ namespace UnityEngine
                 }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var t in _transform.CollectChildren<Transform>(false)) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

@@ -68,7 +68,7 @@ namespace UnityEngine
             var rt = root.transform;
             if (parent != null) rt.SetParent(parent, false);
             if (position.HasValue) { rt.position = position.Value; rt.rotation = rotation.Value; }
-            else if (parent != null && worldPositionStays) { rt.position = go.transform.position; rt.rotation = go.transform.rotation; }
+            else if (parent == null || worldPositionStays) { rt.position = go.transform.position; rt.rotation = go.transform.rotation; }
             var all = rt.CollectChildren<Transform>(true).Select(t => t.gameObject).ToList();
             foreach (var g in all) { g._inScene = true; Engine.SceneObjects.Add(g); }
             foreach (var g in all) foreach (var c in g._components.ToArray()) Engine.Enter(c);

@@ -9,22 +9,15 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Write(message); }
-        public static void Log(object message, Object context) { Write(message); }
-        public static void LogWarning(object message) { Write("Warning: " + message); }
         public static void LogError(object message) { Write("Error: " + message); }
         public static void LogException(Exception e) { Write("Exception: " + e); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0) { }
         static void Write(object message)
         {
             var line = message == null ? "Null" : message.ToString();
             if (Engine.Log != null) Engine.Log(line); else Console.WriteLine(line);
         }
     }
-
-    public enum RuntimePlatform { WindowsPlayer = 2, Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -39,13 +32,8 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static int targetFrameRate { get; set; } = -1;
         public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL: " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public static class PlayerPrefs
@@ -71,13 +59,9 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { var v = Get(key); int r; return v != null && int.TryParse(v, out r) ? r : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0) { var v = Get(key); float r; return v != null && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out r) ? r : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return Get(key) ?? defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Set(key, value); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() { var v = Values; File.WriteAllText(_path, JsonSerializer.Serialize(v)); }
     }
 }

@@ -30,12 +30,12 @@ namespace UnityEngine
             get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
             set { _localRotation = _parent == null ? Fix(value) : Quaternion.Inverse(_parent.rotation) * Fix(value); }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 lossyScale { get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -49,11 +49,6 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v)
-        {
-            var local = _localRotation * Vector3.Scale(_localScale, v);
-            return _parent == null ? local : _parent.TransformVector(local);
-        }
         public Vector3 InverseTransformVector(Vector3 v)
         {
             var inParent = _parent == null ? v : _parent.InverseTransformVector(v);
@@ -61,32 +56,12 @@ namespace UnityEngine
         }
         static Vector3 Inv(Vector3 s) { return new Vector3(s.x == 0 ? 0 : 1 / s.x, s.y == 0 ? 0 : 1 / s.y, s.z == 0 ? 0 : 1 / s.z); }
 
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-        public void Translate(Vector3 v, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(v) : v; }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = _localRotation * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
+        public void Rotate(Vector3 axis, float angle) { localRotation = _localRotation * Quaternion.AngleAxis(angle, axis); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             var q = Quaternion.AngleAxis(angle, axis);
             position = point + q * (position - point);
             rotation = q * rotation;
-        }
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var d = worldPosition - position;
-            if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, worldUp);
         }
 
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
@@ -96,6 +71,7 @@ namespace UnityEngine
             if (p == _parent) return;
             Vector3 pos = position, scale = lossyScale; Quaternion rot = rotation;
             bool wasActive = gameObject.activeInHierarchy;
+            var was = wasActive ? CollectChildren<Transform>(false) : null;
             if (_parent != null) _parent._children.Remove(this);
             _parent = p;
             if (p != null) p._children.Add(this);
@@ -106,7 +82,7 @@ namespace UnityEngine
             }
             bool nowActive = gameObject.activeInHierarchy;
             if (wasActive != nowActive && gameObject._inScene)
-                foreach (var t in CollectChildren<Transform>(true))
+                foreach (var t in nowActive ? CollectChildren<Transform>(false) : was)
                     foreach (var c in t.gameObject._components.ToArray())
                         if (nowActive) Engine.Activate(c); else Engine.Deactivate(c);
         }
@@ -115,8 +91,6 @@ namespace UnityEngine
         public Transform root { get { return _parent == null ? this : _parent.root; } }
         public int childCount { get { return _children.Count; } }
         public Transform GetChild(int index) { return _children[index]; }
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
         public Transform Find(string path)
         {
             Transform cur = this;
@@ -127,7 +101,6 @@ namespace UnityEngine
             }
             return cur;
         }
-        public void DetachChildren() { foreach (var c in _children.ToArray()) c.SetParent(null); }
         public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
         internal T[] CollectChildren<T>(bool includeInactive)

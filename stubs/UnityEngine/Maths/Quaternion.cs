@@ -30,7 +30,6 @@ namespace UnityEngine
                 else { ay = Math.Atan2(-2.0 * (q.x * q.z - q.w * q.y), 1.0 - 2.0 * (q.y * q.y + q.z * q.z)); az = 0; }
                 return new Vector3(Deg(ax), Deg(ay), Deg(az));
             }
-            set => this = Euler(value);
         }
         static float Deg(double rad)
         {

@@ -16,7 +16,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { _bools[name] = value; }
         public bool GetBool(string name) { bool v; return _bools.TryGetValue(name, out v) && v; }
         public void SetTrigger(string name) { _bools[name] = true; }
-        public void ResetTrigger(string name) { _bools[name] = false; }
 
         public Transform GetBoneTransform(HumanBodyBones humanBoneId) { return Find(transform, "mixamorig:" + humanBoneId); }
 

@@ -3,14 +3,12 @@ namespace UnityEngine.AI
 {
     public static class NavMesh
     {
-        public const int AllAreas = -1;
-
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = new NavMeshHit();
             float distance = Mathf.Abs(sourcePosition.y);
             if ((areaMask & 1) == 0 || distance > maxDistance) return false;
-            hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0, sourcePosition.z), normal = Vector3.up, distance = distance, hit = true };
+            hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0, sourcePosition.z) };
             return true;
         }
 

@@ -24,7 +24,9 @@ namespace UnityEngine.Events
             {
                 object[] args;
                 var m = Find(r.GetType(), dynamicArgs, out args);
-                if (m != null) m.Invoke(r, BindingFlags.DoNotWrapExceptions, null, args, CultureInfo.InvariantCulture);
+                if (m == null) continue;
+                m.Invoke(r, BindingFlags.DoNotWrapExceptions, null, args, CultureInfo.InvariantCulture);
+                return;
             }
         }
 

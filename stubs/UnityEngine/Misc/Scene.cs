@@ -1,9 +1,8 @@
-// Part of the Unity engine stand-in: Scene, the name and build index of a loaded scene.
+// Part of the Unity engine stand-in: Scene, the name of a loaded scene.
 namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 }

@@ -4,12 +4,11 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        static Scene _active = new Scene { name = "", buildIndex = 0 };
+        static Scene _active = new Scene { name = "" };
 
         public static Scene GetActiveScene() { return _active; }
 
-        public static void LoadScene(string sceneName) { Load(new Scene { name = sceneName, buildIndex = -1 }); }
-        public static void LoadScene(int sceneBuildIndex) { Load(new Scene { name = sceneBuildIndex.ToString(), buildIndex = sceneBuildIndex }); }
+        public static void LoadScene(string sceneName) { Load(new Scene { name = sceneName }); }
 
         static void Load(Scene scene)
         {

@@ -10,8 +10,6 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
 
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
-
         internal override void EngineAwake() { All.Add(this); }
         internal override void EngineDestroyed() { All.Remove(this); }
 

@@ -3,7 +3,5 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        public Color color = Color.white;
-        public Texture mainTexture;
     }
 }

@@ -3,6 +3,5 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
-        public Texture2D texture;
     }
 }
