@@ -17,6 +17,7 @@ static class Program
 {
     const string Usage = "usage: Arena [--seconds N] [--seed N] [--allies N] [--enemies N]";
     static readonly Dictionary<HumanCharacter, string> Names = new Dictionary<HumanCharacter, string>();
+    static int _gladiators;
 
     static int Main(string[] args)
     {
@@ -39,8 +40,8 @@ static class Program
         var gameData = GameData.GetGameData();
         Console.WriteLine("Saved game: gold " + gameData.CurrentGold + ", progress " + gameData.CurrentProgress);
         var handler = new BattleResultHandler { Difficulty = 1, GameProgress = gameData.CurrentProgress + 1, GoldForWin = 100 };
-        StaticBattleGenerator.StartBattle(new BattleSPCommandMatch { ResultHandler = handler });
         Listen();
+        StaticBattleGenerator.StartBattle(new BattleSPCommandMatch { ResultHandler = handler });
 
         new GameObject("FpsWatcher").AddComponent<FpsWatcher>();
         Place<PlayerSpawnPoint>("PlayerSpawnPoint", new Vector3(0, 0, -6), 0, null);
@@ -92,7 +93,7 @@ static class Program
         if (human == null) return "nobody";
         string name;
         if (!Names.TryGetValue(human, out name))
-            Names[human] = name = human.ControlledByPlayer ? "the player" : "gladiator " + (Names.Count + 1) + " (fraction " + human.FractionMask + ")";
+            Names[human] = name = human.ControlledByPlayer ? "the player" : "gladiator " + ++_gladiators + " (fraction " + human.FractionMask + ")";
         return name;
     }
 

@@ -14,6 +14,7 @@ namespace TPC_Controller
 		private const float _turnSpeed = 180f;
 		private const float _dodgeTime = 0.4f;
 		private const float _dodgeSpeed = 5f;
+		private const float _bodyRadius = 0.35f;
 
 		private Human _human;
 		private TPCAbilityRagdoll _ragdoll;
@@ -62,15 +63,31 @@ namespace TPC_Controller
 			if (_dodgeTimeLeft > 0) {
 				_dodgeTimeLeft -= deltaTime;
 				Vector3 side = _dodge == AnimationType.dodgeRight ? body.right : _dodge == AnimationType.dodgeLeft ? -body.right : _dodge == AnimationType.dodgeBack ? -body.forward : body.forward;
-				body.position += side * _dodgeSpeed * deltaTime;
+				MoveBy (body, side * _dodgeSpeed * deltaTime);
 				if (_dodgeTimeLeft <= 0 && _human.Data.CurrentAnimationType == _dodge)
 					_human.Data.CurrentAnimationType = AnimationType.none;
 			} else if (_human.Data.autoMoveTarget != null) {
 				AutoMove (body, deltaTime);
 			} else {
-				body.position += (body.forward * _move.ForwardAxis + body.right * _move.StrafeAxis) * _speed * deltaTime;
+				MoveBy (body, (body.forward * _move.ForwardAxis + body.right * _move.StrafeAxis) * _speed * deltaTime);
 				body.Rotate (Vector3.up, _move.TurnAxis * _turnSpeed * deltaTime);
 			}
+		}
+
+		/// <summary>
+		/// A step that brings the body closer to another living body's collider is not taken: the
+		/// colliders keep bodies apart.
+		/// </summary>
+		private void MoveBy (Transform body, Vector3 step)
+		{
+			Vector3 next = body.position + step;
+			foreach (var c in Physics.OverlapSphere (next + body.up, _bodyRadius, 1 << body.gameObject.layer)) {
+				var other = InteractiveObject.Get (c.transform) as Human;
+				if (other != null && other != _human && other.Data.AbilityActivData.IsAlive
+				    && (c.transform.position - next).sqrMagnitude < (c.transform.position - body.position).sqrMagnitude)
+					return;
+			}
+			body.position = next;
 		}
 
 		private void AutoMove (Transform body, float deltaTime)
@@ -86,7 +103,7 @@ namespace TPC_Controller
 			bool arrived = toPoint.magnitude <= target.Precision;
 			Vector3 look = Vector3.ProjectOnPlane (arrived ? target.Direction : toPoint, body.up);
 			if (!arrived)
-				body.position = Vector3.MoveTowards (body.position, body.position + toPoint, _speed * deltaTime);
+				MoveBy (body, toPoint.normalized * Mathf.Min (toPoint.magnitude, _speed * deltaTime));
 			if (look.sqrMagnitude > 0)
 				body.rotation = Quaternion.RotateTowards (body.rotation, Quaternion.LookRotation (look, body.up), _turnSpeed * deltaTime);
 
