@@ -65,16 +65,21 @@ static class Program
         while (Time.unscaledTime < seconds && (finishedAt < 0 || Time.unscaledTime < finishedAt + 5))
         {
             Engine.Step(1 / 60f);
+            ReportShown();
             if (finishedAt < 0 && StaticBattleGenerator.LastResult != null) finishedAt = Time.unscaledTime;
         }
-        var end = Object.FindObjectOfType<GameEndController>();
-        if (end != null)
-            foreach (Transform panel in end.transform)
-                if (panel.name.EndsWith("(Clone)")) Console.WriteLine(At() + "panel shown: " + panel.name.Replace("(Clone)", ""));
         if (StaticBattleGenerator.LastResult == null) Console.WriteLine(At() + "time is up: the battle goes on");
         gameData = GameData.GetGameData();
         Console.WriteLine("Saved game: gold " + gameData.CurrentGold + ", progress " + gameData.CurrentProgress);
         return 0;
+    }
+
+    static readonly HashSet<GameObject> Shown = new HashSet<GameObject>();
+    static void ReportShown()
+    {
+        foreach (var t in Object.FindObjectsOfType<Transform>())
+            if ((t.name.EndsWith("Panel(Clone)") || t.name.EndsWith("Dialog(Clone)")) && Shown.Add(t.gameObject))
+                Console.WriteLine(At() + "shown: " + t.name.Replace("(Clone)", ""));
     }
 
     static void Place<T>(string name, Vector3 position, float yaw, string fields) where T : MonoBehaviour
