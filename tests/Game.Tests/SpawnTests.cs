@@ -11,9 +11,6 @@ namespace Game.Tests
 {
     public class SpawnTests : GameTest
     {
-        // Placeholders of the open issues #5 (player) and #6 (AI) may throw.
-        static void NoErrors() { Assert.All(Engine.Errors, e => Assert.Matches("^#[56]$", e.Message)); }
-
         static Human[] Bodies() { return InteractiveObject.GetAll().OfType<Human>().ToArray(); }
 
         static void Take(Human body, MeleeWeapon w, TakingTypes type) { body.GetPosibleInteractions(w).Single(i => ((TakeInteraction)i).TakingType == type).Start(); }
@@ -25,7 +22,7 @@ namespace Game.Tests
             hero.CurrentHealth = 1;
             new GameObject("PlayerSpawn").AddComponent<PlayerSpawnPoint>().transform.position = new Vector3(2, 0, 5);
             Engine.Run(0.2f);
-            NoErrors();
+            Assert.Empty(Engine.Errors);
 
             var body = Bodies().Single();
             Assert.Equal(new Vector3(2, 0, 5), body.ObjTransform.position);
@@ -50,7 +47,7 @@ namespace Game.Tests
             var point = new GameObject("Spawn").AddComponent<SpawnPoint>();
             JsonUtility.FromJsonOverwrite("{\"_fraction\": 2, \"_count\": 4}", point);
             Engine.Run(0.2f);
-            NoErrors();
+            Assert.Empty(Engine.Errors);
 
             Assert.Equal(4, Bodies().Length);
             foreach (var body in Bodies())
@@ -88,7 +85,7 @@ namespace Game.Tests
 
             Take(body, sword, TakingTypes.none);
             Engine.Run(0.5f);
-            NoErrors();
+            Assert.Empty(Engine.Errors);
             Assert.Empty(body.ActiveInteractions);
             Assert.Null(rpg.CarredBy);
             Assert.Null(sword.ObjTransform.parent);
@@ -108,7 +105,7 @@ namespace Game.Tests
             Object.Destroy(sword.ObjTransform.gameObject);
             Object.Destroy(cloth.ObjTransform.gameObject);
             Engine.Step();
-            NoErrors();
+            Assert.Empty(Engine.Errors);
             Assert.Empty(InteractiveObject.GetAll());
             Assert.Empty(RPGGOTransformsManager.GetAllRPG());
         }
