@@ -48,12 +48,14 @@ static class Program
         if (options["--allies"] > 0)
             Place<SpawnPoint>("AlliesSpawnPoint", new Vector3(-4, 0, -6), 0, "{\"_fraction\":1,\"_count\":" + (int)options["--allies"] + "}");
         Place<SpawnPoint>("EnemiesSpawnPoint", new Vector3(0, 0, 8), 180, "{\"_fraction\":2,\"_count\":" + (int)options["--enemies"] + "}");
-        var weapons = new[] { RPGObjectsAsset.Instance.GetWeapon(1, WeaponType.oneHand), RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.twoHand),
-            RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.shield), RPGObjectsAsset.Instance.GetWeapon(5, WeaponType.oneHand) };
-        for (int i = 0; i < weapons.Length; i++)
+        // A weapon for each gladiator, and a shield for every second one.
+        int gladiators = (int)(options["--allies"] + options["--enemies"]);
+        for (int i = 0; i < gladiators + gladiators / 2; i++)
         {
-            weapons[i].Position = new Vector3(-3 + 2 * i, 0, 2);
-            SpawnerRPGObjects.Spawn(weapons[i]);
+            var weapon = i >= gladiators ? RPGObjectsAsset.Instance.GetWeapon(i % 2, WeaponType.shield)
+                : i % 3 == 1 ? RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.twoHand) : RPGObjectsAsset.Instance.GetWeapon(i % 8, WeaponType.oneHand);
+            weapon.Position = new Vector3(-1.5f * (gladiators + gladiators / 2 - 1) / 2 + 1.5f * i, 0, 2);
+            SpawnerRPGObjects.Spawn(weapon);
         }
         foreach (var prefab in new[] { "Prefabs/CameraRig", "Prefabs/UI/BattleHUD", "Prefabs/Effects" })
             Object.Instantiate(Resources.Load<GameObject>(prefab));

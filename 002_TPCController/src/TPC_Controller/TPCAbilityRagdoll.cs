@@ -38,6 +38,8 @@ namespace TPC_Controller
 			InRagdoll = ragdoll;
 			foreach (var body in _bones)
 				body.isKinematic = !ragdoll;
+			// The bones take over from the body's own collider while it lies.
+			_human.ObjTransform.GetComponent<Collider> ().enabled = !ragdoll;
 			if (_human.Data.AnimatorTPC != null)
 				_human.Data.AnimatorTPC.enabled = !ragdoll;
 			_human.Data.CurrentAnimationType = ragdoll ? TPC_Animator.AnimationType.death : TPC_Animator.AnimationType.none;
