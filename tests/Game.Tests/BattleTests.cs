@@ -3,7 +3,6 @@ using AdapterRPGtoTPC;
 using BattleGenerator;
 using DZTimeScale;
 using TPC_Controller;
-using TPC_Controller.DZInteractiveObject;
 using UnityStandardAssets.CrossPlatformInput;
 using DZ_RPG_Engine;
 using GameToBattlesAdapter;
@@ -136,15 +135,6 @@ namespace Game.Tests
             Assert.NotNull(Find("DefeatPanel"));
         }
 
-        static Human Body(Transform body, float z, float yaw)
-        {
-            body.position = new Vector3(0, 0, z);
-            body.rotation = Quaternion.Euler(0, yaw, 0);
-            foreach (var b in body.GetComponents<MonoBehaviour>())
-                if (b is AICharacterAdapter || b is UserCharacterAdapter) b.enabled = false;
-            return (Human)InteractiveObject.Get(body);
-        }
-
         [Fact]
         public void SpawnedPlayerRevivesForGoldThenForAnAdThenTheCountdownLoses()
         {
@@ -154,11 +144,9 @@ namespace Game.Tests
             GameData.GetGameData().CurrentGold = 70;
             new GameObject("player").AddComponent<PlayerSpawnPoint>();
             Hud();
-            var enemy = new HumanCharacter(Vector3.zero, Quaternion.identity, 0, 10, 80) { FractionMask = 2 };
-            enemy.ClosedOnHuman.TryCarryObject(CarringType.inRightHand, RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.oneHand));
             var hero = GameData.GetGameData().MainCharacter;
-            var p = Body(TPCStaticActionListner.TPCHuman.ObjTransform, 0, 0);
-            var e = Body(SpawnerRPGObjects.Spawn(enemy).ObjTransform, 1.2f, 180);
+            var p = Place(TPCStaticActionListner.TPCHuman.ObjTransform, 0, 0);
+            var e = Enemy(1.2f);
             System.Func<GameObject> die = () =>
             {
                 Engine.Run(6);

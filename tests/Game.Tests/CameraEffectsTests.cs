@@ -12,23 +12,6 @@ namespace Game.Tests
 {
     public class CameraEffectsTests : GameTest
     {
-        static HumanCharacter Hc(float strength = 10)
-        {
-            var hc = new HumanCharacter(Vector3.zero, Quaternion.identity, 0, 100, 1000) { MaxSterngth = strength };
-            hc.ClosedOnHuman.TryCarryObject(CarringType.inRightHand, RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.oneHand));
-            return hc;
-        }
-
-        // Places the body and turns its AI off, so only the test acts.
-        static Human Place(Transform body, Vector3 pos, float yaw)
-        {
-            body.position = pos;
-            body.rotation = Quaternion.Euler(0, yaw, 0);
-            foreach (var b in body.GetComponents<MonoBehaviour>())
-                if (b is AICharacterAdapter || b is UserCharacterAdapter) b.enabled = false;
-            return (Human)InteractiveObject.Get(body);
-        }
-
         static Transform[] Clones(string name) => Object.FindObjectsOfType<Transform>().Where(t => t.name == name + "(Clone)").ToArray();
 
         static int Paints(Human h) => iRobi.UVPaint.Painted.Count(p => p.target == h.ObjTransform.gameObject);
@@ -40,17 +23,9 @@ namespace Game.Tests
         [Fact]
         public void RigFollowsThePlayerTurnsTakesFightAndWallOffsetsAndShowsKills()
         {
-            CrossPlatformInputManager.SetAxis("Vertical", 0);
-            CrossPlatformInputManager.SetAxis("Horizontal", 0);
-            new GameObject("player").AddComponent<PlayerSpawnPoint>();
-            var points = new GameObject("enemies").AddComponent<SpawnPoint>();
-            JsonUtility.FromJsonOverwrite("{\"_count\": 0, \"_fraction\": 2}", points);
-            var rb = Hc();
-            points.Spawn(rb);
-            var rig = Object.Instantiate(Resources.Load<GameObject>("Prefabs/CameraRig")).transform;
-            Engine.Step();
-            var p = Place(TPCStaticActionListner.TPCHuman.ObjTransform, Vector3.zero, 0);
-            var b = Place(RPGGOTransformsManager.GetTransform(rb), new Vector3(0, 0, 20), 180);
+            var rb = Hc(10, 100, 1000);
+            Transform rig = null;
+            var (p, b) = Duel(rb, 20, () => rig = Object.Instantiate(Resources.Load<GameObject>("Prefabs/CameraRig")).transform);
             Transform pivot = rig.Find("Pivot"), cam = Camera.main.transform, head = GameObject.FindGameObjectWithTag("Player").transform;
             Engine.Run(2);
             Assert.True(Vector3.Distance(rig.position, head.position) < 0.01f);
@@ -108,11 +83,9 @@ namespace Game.Tests
         {
             iRobi.UVPaint.Painted.Clear();
             Object.Instantiate(Resources.Load<GameObject>("Prefabs/Effects"));
-            Human a = Place(SpawnerRPGObjects.Spawn(Hc()).ObjTransform, Vector3.zero, 0);
-            Human b = Place(SpawnerRPGObjects.Spawn(Hc()).ObjTransform, new Vector3(0, 0, 1.2f), 180);
-            Human c = Place(SpawnerRPGObjects.Spawn(Hc(30)).ObjTransform, new Vector3(0, 0, -1.2f), 0);
+            Human a = Body(Hc(10, 100, 1000), 0, 0), b = Body(Hc(10, 100, 1000), 1.2f, 180), c = Body(Hc(30, 100, 1000), -1.2f, 0);
             Engine.Run(0.1f);
-            var sword = a.ActiveInteractions.OfType<HoldInteraction>().Select(i => i.SubmessiveObject).OfType<MeleeWeapon>().First();
+            var sword = Weapon(a);
             a.Actions.Attacks.AnyAttack.StartAction(null);
             Engine.Run(0.55f);
             // A hit of 2 bleeds small at the hit point; the blood flies back onto the striker.

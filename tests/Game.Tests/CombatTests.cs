@@ -5,34 +5,12 @@ using TPC_Controller;
 using TPC_Controller.AI;
 using TPC_Controller.DZInteractiveObject;
 using UnityEngine;
-using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 
 namespace Game.Tests
 {
     public class CombatTests : GameTest
     {
-        static HumanCharacter Hc(float strength = 10, float endurance = 80)
-        {
-            var hc = new HumanCharacter(Vector3.zero, Quaternion.identity, 0, 10, endurance) { MaxSterngth = strength };
-            hc.ClosedOnHuman.TryCarryObject(CarringType.inRightHand, RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.oneHand));
-            return hc;
-        }
-
-        // Places the spawned body and turns its AI off, so only the test acts.
-        static Human Place(Transform body, Vector3 pos, float yaw)
-        {
-            body.position = pos;
-            body.rotation = Quaternion.Euler(0, yaw, 0);
-            foreach (var b in body.GetComponents<MonoBehaviour>())
-                if (b is AICharacterAdapter || b is UserCharacterAdapter) b.enabled = false;
-            return (Human)InteractiveObject.Get(body);
-        }
-
-        static Human Body(HumanCharacter hc, float z, float yaw) => Place(SpawnerRPGObjects.Spawn(hc).ObjTransform, new Vector3(0, 0, z), yaw);
-
-        static MeleeWeapon Weapon(Human h) => h.ActiveInteractions.OfType<HoldInteraction>().Select(i => i.SubmessiveObject).OfType<MeleeWeapon>().First();
-
         [Fact]
         public void StrikeDamagesAfterTheWeaponsDelay()
         {
@@ -80,7 +58,7 @@ namespace Game.Tests
         [Fact]
         public void PreparedHeavyAttackFiresAtTheCapAndNoStaminaMeansNoStrike()
         {
-            HumanCharacter ra = Hc(), rb = Hc(), rc = Hc(10, 0);
+            HumanCharacter ra = Hc(), rb = Hc(), rc = Hc(endurance: 0);
             Human a = Body(ra, 0, 0), b = Body(rb, 1.2f, 180), c = Body(rc, 5, 0);
             Engine.Run(0.1f);
             a.Actions.Attacks.StartPrepering.StartAction(null);
@@ -127,16 +105,8 @@ namespace Game.Tests
         [Fact]
         public void DeathRagdollsRaisesTheKillAndTheNpcLosesItsAiAndDropsItsWeapon()
         {
-            CrossPlatformInputManager.SetAxis("Vertical", 0);
-            CrossPlatformInputManager.SetAxis("Horizontal", 0);
-            new GameObject("player").AddComponent<PlayerSpawnPoint>();
-            var points = new GameObject("enemies").AddComponent<SpawnPoint>();
-            JsonUtility.FromJsonOverwrite("{\"_count\": 0, \"_fraction\": 2}", points);
             var rb = Hc();
-            points.Spawn(rb);
-            Engine.Step();
-            var p = Place(TPCStaticActionListner.TPCHuman.ObjTransform, Vector3.zero, 0);
-            var b = Place(RPGGOTransformsManager.GetTransform(rb), new Vector3(0, 0, 1.2f), 180);
+            var (p, b) = Duel(rb, 1.2f);
             Engine.Run(0.1f);
             HumanCharacter killer = null, victim = null;
             System.Action<HumanCharacter, HumanCharacter> onKill = (k, v) => { killer = k; victim = v; };

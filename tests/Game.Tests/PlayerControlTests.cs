@@ -1,8 +1,6 @@
-using System.Linq;
 using AdapterRPGtoTPC;
 using DZ_RPG_Engine;
 using TPC_Controller;
-using TPC_Controller.AI;
 using TPC_Controller.DZInteractiveObject;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -18,19 +16,6 @@ namespace Game.Tests
             new GameObject("PlayerSpawn").AddComponent<PlayerSpawnPoint>();
             Engine.Run(0.3f);
             return TPCStaticActionListner.TPCHuman;
-        }
-
-        // An armed enemy standing still (its AI off) at z facing the player.
-        static Human Enemy(float z)
-        {
-            var hc = new HumanCharacter(Vector3.zero, Quaternion.identity, 0, 10, 80) { FractionMask = 2 };
-            hc.ClosedOnHuman.TryCarryObject(CarringType.inRightHand, RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.oneHand));
-            var body = SpawnerRPGObjects.Spawn(hc).ObjTransform;
-            body.position = new Vector3(0, 0, z);
-            body.rotation = Quaternion.Euler(0, 180, 0);
-            Object.Destroy(body.GetComponent<AICharacterAdapter>());
-            Object.Destroy(body.GetComponent<AIController>());
-            return (Human)InteractiveObject.Get(body);
         }
 
         static void Down(GameObject go) { ExecuteEvents.Execute(go, new PointerEventData(null), ExecuteEvents.pointerDownHandler); }
