@@ -24,6 +24,7 @@ public class GameEndController : MonoBehaviour
 
     private bool _isGameEnded = false;
     private DZTimeScale.TimeScaleLimit _scaleLimit;
+    private readonly DZTimeScale.TimeScaleLimit _pauseLimit = new DZTimeScale.TimeScaleLimit(0f);
 
     // Use this for initialization
     void Start()
@@ -40,7 +41,7 @@ public class GameEndController : MonoBehaviour
     private void OnKillingHum(HumanCharacter killer, HumanCharacter killed)
     {
         if (!_isGameEnded && killed.ControlledByPlayer)
-            Instantiate(ReviveDialogPrefab);
+            Instantiate(ReviveDialogPrefab).GetComponentInChildren<ReviveCharacterDialog>().OnRevived += BattleGenerator.StaticBattleGenerator.CheckWin;
     }
 
     public void TogglePause()
@@ -49,9 +50,15 @@ public class GameEndController : MonoBehaviour
             return;
 
         if (_pausePanel == null)
+        {
             _pausePanel = Instantiate(_pausePanelPrefub, transform, false);
+            DZTimeScale.TimeScaleManager.Add(_pauseLimit);
+        }
         else
+        {
             Destroy(_pausePanel.gameObject);
+            DZTimeScale.TimeScaleManager.Remove(_pauseLimit);
+        }
     }
 
     private void OnFinish(BattleGenerator.BattleResult result)
@@ -73,6 +80,7 @@ public class GameEndController : MonoBehaviour
     private void OnDestroy()
     {
         DZTimeScale.TimeScaleManager.Remove(_scaleLimit);
+        DZTimeScale.TimeScaleManager.Remove(_pauseLimit);
         BattleGenerator.StaticBattleGenerator.OnFinish -= OnFinish;
         AdapterRPGtoTPC.HumanAdapter.OnKillingHum -= OnKillingHum;
     }

@@ -188,19 +188,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PlayerRevivedAfterTheLastEnemyFellWins()
+        {
+            Start(new BattleSPCommandMatch(), 2, 80);
+            Hud();
+            var enemy = Hc(fraction: 2);
+            var (p, e) = Duel(enemy, 1.2f);
+            Engine.Run(1);
+            GameData.GetGameData().MainCharacter.CurrentHealth = 1;
+            e.Actions.Attacks.AnyAttack.StartAction(null);
+            Engine.Run(0.6f);
+            Kill(null, enemy);
+            Engine.Run(2);
+            Assert.Null(Find("VictoryPanel"));
+            Tap("ReviveDialog/Dialog/ForAdsBtn");
+            Engine.Run(1.1f);
+            Assert.True(StaticBattleGenerator.LastResult.IsPlayerAlive);
+            Engine.Run(3.4f);
+            Assert.NotNull(Find("VictoryPanel"));
+            GameData.Unload();
+            Assert.Equal(80, GameData.GetGameData().CurrentGold);
+        }
+
+        [Fact]
         public void PauseMenuLeavesAStoryBattleOrConfirmsLosingTheDeathmatchBet()
         {
             Start(new BattleSPCommandMatch(), 4);
             GameData.GetGameData().CurrentProgress = 3;
             Hud();
             Tap("BattleHUD/PauseBtn");
+            var paused = Time.time;
+            Engine.Run(0.5f);
+            Assert.Equal(paused, Time.time);
             Tap("PausePanel/Buttons/BackBtn");
             Engine.Step();
             Assert.Null(Find("PausePanel"));
+            Assert.Equal(1f, Time.timeScale);
             Tap("BattleHUD/PauseBtn");
             Tap("PausePanel/Buttons/MenuBtn", true);
             Assert.True(Sent("Menu_Story_4"));
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Engine.Step();
+            Assert.Equal(1f, Time.timeScale);
 
             SceneManager.LoadScene("Arena");
             Engine.Step();

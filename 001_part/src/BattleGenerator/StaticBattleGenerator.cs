@@ -33,7 +33,12 @@ namespace BattleGenerator
         {
             if (killer != null && killer.ControlledByPlayer)
                 CurrentFragsCount++;
+            CheckWin();
+        }
 
+        // Бой выигран, когда жив игрок и не осталось живых персонажей чужих фракций.
+        public static void CheckWin()
+        {
             HumanCharacter player = null;
             foreach (var rpgGO in RPGGOTransformsManager.GetAllRPG())
             {
@@ -44,7 +49,6 @@ namespace BattleGenerator
             if (player == null || player.CurrentHealth <= 0)
                 return;
 
-            // Бой выигран, когда не осталось живых персонажей чужих фракций.
             foreach (var rpgGO in RPGGOTransformsManager.GetAllRPG())
             {
                 var human = rpgGO as HumanCharacter;
