@@ -1,6 +1,6 @@
 // The start: the host's part of the battle scene. As the main menu does, it starts a story battle; as the scene
-// does, it places the spawn points, a few weapons, the camera rig, the HUD and the effects; then it runs frames
-// and prints what happens.
+// does, it places the floor, the spawn points, a few weapons, the camera rig, the HUD and the effects; then it runs
+// frames and prints what happens.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -44,6 +44,9 @@ static class Program
         StaticBattleGenerator.StartBattle(new BattleSPCommandMatch { ResultHandler = handler });
 
         new GameObject("FpsWatcher").AddComponent<FpsWatcher>();
+        var floor = new GameObject("Floor").AddComponent<BoxCollider>();
+        floor.size = new Vector3(60, 1, 60);
+        floor.transform.position = new Vector3(0, -0.5f, 0);
         Place<PlayerSpawnPoint>("PlayerSpawnPoint", new Vector3(0, 0, -6), 0, null);
         if (options["--allies"] > 0)
             Place<SpawnPoint>("AlliesSpawnPoint", new Vector3(-4, 0, -6), 0, "{\"_fraction\":1,\"_count\":" + (int)options["--allies"] + "}");

@@ -117,7 +117,7 @@ namespace Game.Tests
         [Fact]
         public void ArmedNpcAttacksTheFirstEnemySeenSwitchesToAStrictlyCloserOneAndSparesAFriendInTheWay()
         {
-            var a = Npc(1, Vector3.zero, 0, 0);
+            var a = Npc(1, Vector3.zero, 0, 4); // charged strikes
             var far = Npc(2, new Vector3(0, 0, 10), 0, -1, true);
             Engine.Run(0.1f);
             Assert.Same(far.ObjTransform, ((AttackAIJob)AI(a).ActiveJob).Target);
@@ -135,8 +135,14 @@ namespace Game.Tests
             Assert.Equal(10, Rpg(friend).CurrentHealth);
             friend.ObjTransform.position = new Vector3(5, 0, -5);
             Engine.Run(3);
-            Assert.Empty(Engine.Errors);
             Assert.True(Rpg(near).CurrentHealth < 10);
+
+            // A friend stepping in the way of a charge: the charge is dropped, not let go into it.
+            for (int i = 0; i < 300 && !a.ActiveInteractions.Any(x => x is AttackPreperingInteraction); i++)
+                Engine.Step(0.02f);
+            friend.ObjTransform.position = a.ObjTransform.position + a.ObjTransform.forward * 0.7f;
+            Engine.Run(2.5f);
+            Assert.Empty(Engine.Errors);
             Assert.Equal(10, Rpg(friend).CurrentHealth);
         }
 

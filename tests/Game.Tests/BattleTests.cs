@@ -211,7 +211,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PauseMenuLeavesAStoryBattleOrConfirmsLosingTheDeathmatchBet()
+        public void PauseHoldsTimeAndItsMenuLeavesAStoryBattleOrConfirmsLosingTheDeathmatchBet()
         {
             Start(new BattleSPCommandMatch(), 4);
             GameData.GetGameData().CurrentProgress = 3;

@@ -83,12 +83,15 @@ namespace Game.Tests
         {
             iRobi.UVPaint.Painted.Clear();
             Object.Instantiate(Resources.Load<GameObject>("Prefabs/Effects"));
+            var floor = new GameObject("Floor").AddComponent<BoxCollider>();
+            floor.size = new Vector3(20, 1, 20);
+            floor.transform.position = new Vector3(0, -0.5f, 0);
             Human a = Body(Hc(10, 100, 1000), 0, 0), b = Body(Hc(10, 100, 1000), 1.2f, 180), c = Body(Hc(30, 100, 1000), -1.2f, 0);
             Engine.Run(0.1f);
             var sword = Weapon(a);
             a.Actions.Attacks.AnyAttack.StartAction(null);
             Engine.Run(0.55f);
-            // A hit of 2 bleeds small at the hit point; the blood flies back onto the striker.
+            // A hit of 2 bleeds small at the hit point; the splash flies back onto the striker, the drops to the floor.
             var blood = Clones("BloodSmall").Single();
             Assert.Same(Spine(b), blood.parent);
             Assert.Equal(Spine(b).position, blood.position);
@@ -96,7 +99,8 @@ namespace Game.Tests
             Assert.Equal(1, Paints(sword));
             Assert.True(Paints(a) > 0);
             var decal = Clones("BloodDecal").Single();
-            Assert.Same(a.ObjTransform, decal.parent);
+            Assert.Same(floor.transform, decal.parent);
+            Assert.Equal(0, decal.position.y, 3);
             Assert.NotNull(decal.GetComponent<MeshFilter>().mesh);
 
             c.Actions.Attacks.AnyAttack.StartAction(null);

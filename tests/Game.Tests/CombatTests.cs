@@ -103,17 +103,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DeathRagdollsRaisesTheKillAndTheNpcLosesItsAiAndDropsItsWeapon()
+        public void DeathRagdollsEndsTheSwingRaisesTheKillAndTheNpcLosesItsAiAndDropsItsWeapon()
         {
             var rb = Hc();
             var (p, b) = Duel(rb, 1.2f);
+            var c = Body(Hc(), 2.4f, 180); // strikes b from behind
             Engine.Run(0.1f);
             HumanCharacter killer = null, victim = null;
             System.Action<HumanCharacter, HumanCharacter> onKill = (k, v) => { killer = k; victim = v; };
             HumanAdapter.OnKillingHum += onKill;
-            rb.CurrentHealth = 1;
+            rb.CurrentHealth = 2.5f; // two hits of 1.3 to 2 (armour) kill
+            c.Actions.Attacks.AnyAttack.StartAction(null);
+            Engine.Run(0.1f);
             p.Actions.Attacks.AnyAttack.StartAction(null);
-            Engine.Run(0.6f);
+            Engine.Run(0.45f);
+            b.Actions.Attacks.AnyAttack.StartAction(null); // swings while flinching from c's hit; p's hit kills it mid-swing
+            Engine.Run(0.1f);
             HumanAdapter.OnKillingHum -= onKill;
 
             Assert.Same(GameData.GetGameData().MainCharacter, killer);
@@ -129,6 +134,7 @@ namespace Game.Tests
             Engine.Run(1f);
             Assert.DoesNotContain(b.ActiveInteractions, i => i is HoldInteraction h && h.TakingType == TakingTypes.inRightHand);
             Assert.DoesNotContain(rb.ClosedOnHuman.AllCarringObjects, o => o.CarredRPGGameObject is Weapon);
+            Assert.Equal(killer.MaxHealth, killer.CurrentHealth);
             Assert.Empty(Engine.Errors);
         }
     }

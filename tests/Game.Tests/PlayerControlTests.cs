@@ -70,9 +70,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LookTargetIsTheNearEnemyStickDodgesKeepingDistance()
+        public void LookTargetIsTheNearEnemyStickDodgesKeepingDistanceWithinReach()
         {
-            var block = Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/BattleHUD")).transform.Find("Controls/BlockBtn").gameObject;
+            var controls = Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/BattleHUD")).transform.Find("Controls");
+            var block = controls.Find("BlockBtn").gameObject;
             block.GetComponent<TPC_Controller.UI.ButtonBlock>().enabled = false; // BtnBlockOnDown alone
             var player = Player();
             var user = player.ObjTransform.GetComponent<UserController>();
@@ -100,7 +101,15 @@ namespace Game.Tests
             Engine.Run(3);
             Assert.InRange(player.ObjTransform.InverseTransformPoint(near.ObjTransform.position).z, 1.3f, 2.3f);
 
-            ((HumanCharacter)RPGGOTransformsManager.GetRPGGO(near.ObjTransform)).CurrentHealth = 0;
+            // A tap of the attack button from the far edge of the kept distance reaches.
+            var nearHc = (HumanCharacter)RPGGOTransformsManager.GetRPGGO(near.ObjTransform);
+            player.ObjTransform.position = near.ObjTransform.position - player.ObjTransform.forward * 2.29f;
+            Down(controls.Find("AttackBtn").gameObject);
+            Up(controls.Find("AttackBtn").gameObject);
+            Engine.Run(1);
+            Assert.True(nearHc.CurrentHealth < nearHc.MaxHealth);
+
+            nearHc.CurrentHealth = 0;
             Engine.Run(0.1f);
             Assert.Same(far.ObjTransform, user.LookTarget); // the dead one dropped, the nearest living one picked
 

@@ -43,6 +43,10 @@ namespace TPC_Controller
 			if (_human.Data.AnimatorTPC != null)
 				_human.Data.AnimatorTPC.enabled = !ragdoll;
 			_human.Data.CurrentAnimationType = ragdoll ? TPC_Animator.AnimationType.death : TPC_Animator.AnimationType.none;
+			// A falling body's running swing ends with it.
+			foreach (var interaction in _human.ActiveInteractions)
+				if (ragdoll && interaction is AttackInteraction && interaction.MasterObject == _human)
+					interaction.Break ();
 			// Withdrawn at once, so a second hit in the same step can't kill twice.
 			OnFixedUpdate (0);
 		}

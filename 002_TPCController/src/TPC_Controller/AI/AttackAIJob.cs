@@ -51,12 +51,12 @@ namespace TPC_Controller.AI
             }
 
             _strikeDelay -= deltaTime;
-            // A charge is let go when full or when the target starts a strike.
+            // A charge is let go when full or when the target starts a strike; dropped while a friend stands in the way.
             if (_charging >= 0) {
                 _charging -= deltaTime;
                 if (_charging < 0 || targetAttack != null) {
                     _charging = -1;
-                    Strike(attacks.AttackToForward);
+                    Strike(FriendInTheWay(dist) ? attacks.StopPrepering : attacks.AttackToForward);
                 }
             }
             if (dist > AttackDist) {
