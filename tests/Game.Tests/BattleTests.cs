@@ -193,7 +193,7 @@ namespace Game.Tests
             Start(new BattleSPCommandMatch(), 2, 80);
             Hud();
             var enemy = Hc(fraction: 2);
-            var (p, e) = Duel(enemy, 1.2f);
+            var (_, e) = Duel(enemy, 1.2f);
             Engine.Run(1);
             GameData.GetGameData().MainCharacter.CurrentHealth = 1;
             e.Actions.Attacks.AnyAttack.StartAction(null);
