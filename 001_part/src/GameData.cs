@@ -92,10 +92,11 @@ public class GameData
         get => _currentProgress;
         set
         {
+            value = Mathf.Clamp(value, 0, 30);
             if (_currentProgress != value)
                 OnRaitingChanged?.Invoke(value);
 
-            _currentProgress = Mathf.Clamp(value, 0, 30);
+            _currentProgress = value;
         }
     }
 
@@ -224,11 +225,7 @@ public class GameData
             {
                 if (e is SerializationException || e is EndOfStreamException || e is IOException)
                 {
-                    _instance = new GameData();
-
                     MessagesManager.ShowDialog(string.Empty, XLocalization.Get("errorSavingMessage"));
-
-                    _instance.Save();
                 }
                 else
                     throw;
@@ -272,6 +269,7 @@ public class GameData
             {
                 if (e is SerializationException || e is EndOfStreamException || e is IOException)
                 {
+                    stream.Close();
                     _instance = new GameData();
 
                     MessagesManager.ShowDialog(string.Empty, XLocalization.Get("errorSavingMessage"));

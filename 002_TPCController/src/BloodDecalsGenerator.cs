@@ -43,13 +43,14 @@ public class BloodDecalsGenerator : MonoBehaviour
             bloodDecal.position = m_CollisionEvents[i].intersection;
             bloodDecal.forward = -m_CollisionEvents[i].normal;
             // A random spin around the surface normal varies the look of each decal.
-            bloodDecal.Rotate(bloodDecal.forward, Random.Range(0, 360));
+            bloodDecal.Rotate(Vector3.forward, Random.Range(0, 360));
             bloodDecal.parent = other.transform;
 
             BuildDecal(bloodDecal.GetComponent<Decal>(), other);
 
-            // Each decal lives for 10 s.
+            // Each decal lives for 10 s, and its mesh with it.
             Destroy(bloodDecal.gameObject, 10);
+            Destroy(bloodDecal.GetComponent<MeshFilter>().sharedMesh, 10);
             break;
         }
 

@@ -101,7 +101,9 @@ namespace Game.Tests
             var decal = Clones("BloodDecal").Single();
             Assert.Same(floor.transform, decal.parent);
             Assert.Equal(0, decal.position.y, 3);
-            Assert.NotNull(decal.GetComponent<MeshFilter>().mesh);
+            var mesh = decal.GetComponent<MeshFilter>().mesh;
+            Assert.NotNull(mesh);
+            Assert.Equal(0, Vector3.Angle(-Vector3.up, decal.forward), 1);
 
             c.Actions.Attacks.AnyAttack.StartAction(null);
             Engine.Run(0.5f);
@@ -129,6 +131,7 @@ namespace Game.Tests
             Assert.Empty(Clones("Sparks"));
             Engine.Run(9);
             Assert.Empty(Clones("BloodDecal"));
+            Assert.True(mesh == null);
 
             Engine.Run(85);
             Assert.Equal(4, Paints(b));

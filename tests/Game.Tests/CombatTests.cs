@@ -94,7 +94,11 @@ namespace Game.Tests
             Assert.Null(b.Actions.Moving.Move);
             move.ForwardAxis = 1;
             var at = b.ObjTransform.position;
-            Engine.Run(3.2f);
+            Engine.Run(1f);
+            a.Actions.Attacks.AnyAttack.StartAction(null); // a second hit lands on the lying body
+            Engine.Run(2.2f);
+            Assert.Equal(2, rb.CurrentHealth);
+            Assert.Equal(TPC_Animator.AnimationType.reciveBigDamage, b.Data.CurrentAnimationType);
             Assert.Equal(at, b.ObjTransform.position);
             Engine.Run(0.4f);
             Assert.Same(move, b.Actions.Moving.Move);
@@ -135,6 +139,27 @@ namespace Game.Tests
             Assert.DoesNotContain(b.ActiveInteractions, i => i is HoldInteraction h && h.TakingType == TakingTypes.inRightHand);
             Assert.DoesNotContain(rb.ClosedOnHuman.AllCarringObjects, o => o.CarredRPGGameObject is Weapon);
             Assert.Equal(killer.MaxHealth, killer.CurrentHealth);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ABodyWithoutACharacterKillsWithNoKiller()
+        {
+            var rb = Hc(health: 1);
+            var b = Body(rb, 1.2f, 180);
+            var a = Place(Object.Instantiate(TPCComponentsAsset.Instance.HumanPrefab).GetComponentInChildren<HumanAdapter>().transform, 0, 0);
+            ((MeleeWeapon)SpawnerRPGObjects.Spawn(RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.oneHand))).StartTakeInteraction(a, TakingTypes.inRightHand, true);
+            Engine.Run(0.1f);
+            HumanCharacter killer = rb, victim = null;
+            System.Action<HumanCharacter, HumanCharacter> onKill = (k, v) => { killer = k; victim = v; };
+            HumanAdapter.OnKillingHum += onKill;
+            a.Actions.Attacks.AnyAttack.StartAction(null);
+            Engine.Run(0.6f);
+            HumanAdapter.OnKillingHum -= onKill;
+
+            Assert.Null(killer);
+            Assert.Same(rb, victim);
+            Assert.False(b.Data.AnimatorTPC.enabled);
             Assert.Empty(Engine.Errors);
         }
     }

@@ -132,6 +132,8 @@ namespace Game.Tests
             string[] all = { "AttackBtn", "BlockBtn", "Dodge_right", "Dodge_left", "Dodge_back", "Dodge_forward", "AttackLeft", "AttackRight", "AttackForward" };
             Engine.Step();
             Assert.DoesNotContain(all, Shown);
+            Down(Btn("AttackBtn"));
+            Up(Btn("AttackBtn"));
 
             var player = Player();
             var body = player.ObjTransform;

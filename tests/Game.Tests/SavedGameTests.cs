@@ -86,7 +86,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EmptyFileGivesANewGameBrokenOneAlsoTheErrorDialogAndASavedFile()
+        public void EmptyFileGivesANewGameBrokenOneAlsoTheErrorDialogAndASavedFileAndAFullDiskKeepsTheGame()
         {
             File.WriteAllBytes(SaveFile, new byte[0]);
             Assert.Equal(0, GameData.GetGameData().CurrentGold);
@@ -97,15 +97,25 @@ namespace Game.Tests
             var game = GameData.GetGameData();
             Assert.Same(game.MainCharacter, CarriedWeapon(game).CarredBy);
             var dialog = UnityEngine.Object.FindObjectOfType<MessagesManager>();
-            Assert.Equal("The saved game could not be read. A new game has been started.",
+            Assert.Equal("The saved game could not be read or written.",
                 dialog.transform.Find("Text").GetComponent<Text>().text);
             dialog.transform.Find("ConfirmButton").GetComponent<Button>().OnPointerClick(null);
             Engine.Step();
             Assert.Null(UnityEngine.Object.FindObjectOfType<MessagesManager>());
 
             GameData.Unload();
-            Assert.Equal(3, CarriedWeapon(GameData.GetGameData()).Appearance);
+            var kept = GameData.GetGameData();
+            Assert.Equal(3, CarriedWeapon(kept).Appearance);
             Assert.Null(UnityEngine.Object.FindObjectOfType<MessagesManager>());
+
+            // A full disk: the game in play stays and the dialog tells of it.
+            kept.AddComplitedNonConsameblePurchase("com.lornemex.gwf.start.pack.low"); // more than the write buffer
+            File.Delete(SaveFile);
+            File.CreateSymbolicLink(SaveFile, "/dev/full");
+            try { kept.Save(); } catch (IOException) { } // the buffered rest fails again as the file closes
+            Assert.Same(kept, GameData.GetGameData());
+            Assert.Equal(3500, kept.CurrentGold);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<MessagesManager>());
             Assert.Empty(Engine.Errors);
         }
 

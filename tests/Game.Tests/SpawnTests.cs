@@ -68,12 +68,15 @@ namespace Game.Tests
         [Fact]
         public void ABodyWalksToAWeaponTakesItAndDropsIt()
         {
-            var hero = new HumanCharacter(Vector3.zero, Quaternion.identity, 0, 10, 80) { ControlledByPlayer = true };
+            // On a floor at height 2.
+            var hero = new HumanCharacter(new Vector3(0, 2, 0), Quaternion.identity, 0, 10, 80) { ControlledByPlayer = true };
             var body = (Human)SpawnerRPGObjects.Spawn(hero);
             var rpg = RPGObjectsAsset.Instance.GetWeapon(0, WeaponType.oneHand);
-            rpg.Position = new Vector3(0, 0, 3);
+            rpg.Position = new Vector3(0, 2, 3);
             var sword = (MeleeWeapon)SpawnerRPGObjects.Spawn(rpg);
             Take(body, sword, TakingTypes.inRightHand);
+            Assert.Equal(new Vector3(0, 2, 2), body.Data.autoMoveTarget.Point);
+            Assert.Equal(Vector3.forward, body.Data.autoMoveTarget.Direction);
             Engine.Run(2f);
 
             Assert.InRange(body.ObjTransform.position.z, 1.5f, 2.5f);
@@ -90,6 +93,12 @@ namespace Game.Tests
             Assert.Null(rpg.CarredBy);
             Assert.Null(sword.ObjTransform.parent);
             Assert.True(sword.ObjTransform.GetComponent<Collider>().enabled);
+
+            // An instant drop of a sword nobody took.
+            var other = (MeleeWeapon)SpawnerRPGObjects.Spawn(RPGObjectsAsset.Instance.GetWeapon(1, WeaponType.oneHand));
+            Assert.True(other.StartTakeInteraction(body, TakingTypes.none, true));
+            Assert.Empty(body.ActiveInteractions);
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]

@@ -227,9 +227,9 @@ namespace AdapterRPGtoTPC
                     if (_humanIntrObj.Actions.Moving.RagdollToDead != null) {
                         if (OnKillingHum != null)
                             OnKillingHum.Invoke(RPGGOTransformsManager.GetRPGGO((interaction as DamageInteraction).Damag.Source.ObjTransform) as HumanCharacter, this._humanRPGObject);
-                        // This assumes the damage source is a registered HumanCharacter; the
-                        // camera event fires only when a player kills or dies.
-                        if ((RPGGOTransformsManager.GetRPGGO((interaction as DamageInteraction).Damag.Source.ObjTransform) as HumanCharacter).ControlledByPlayer ||
+                        // The camera event fires only when a player kills or dies; a source that is
+                        // not a registered HumanCharacter is no player.
+                        if ((RPGGOTransformsManager.GetRPGGO((interaction as DamageInteraction).Damag.Source.ObjTransform) as HumanCharacter)?.ControlledByPlayer == true ||
                             _humanRPGObject.ControlledByPlayer) {
                             CameraShowingInterestingEvents.OnHumanKilling(_humanIntrObj.ObjTransform);
                         }
@@ -319,7 +319,7 @@ namespace AdapterRPGtoTPC
         /// </summary>
         private void OnDestroy() {
             RPGGOTransformsManager.Remove(transform);
-            if (_humanIntrObj != null) {
+            if (_humanIntrObjCached != null) {
                 _humanIntrObj.OnAddActiveInteraction -= OnAddInteraction;
                 _humanIntrObj.OnRemoveActiveInteraction -= OnRemoveInteraction;
             }

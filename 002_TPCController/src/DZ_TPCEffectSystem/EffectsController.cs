@@ -48,7 +48,7 @@ namespace DZ_TPCEffectSystem
 
         private void OnBlock(DamageParameters damag, InteractiveObject reciver)
         {
-            Instantiate(_sparks[Random.Range(0, _sparks.Length)], damag.Point, new Quaternion());
+            Instantiate(_sparks[Random.Range(0, _sparks.Length)], damag.Point, Quaternion.identity);
         }
 
         void Update()

@@ -4,5 +4,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
+        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 }

@@ -136,7 +136,7 @@ namespace TPC_Controller.DZInteractiveObject {
         // END - Работа с анимацией
 
         private void OnBlockHit() {
-            if (MeleeWeapon == null && !_animateble) {
+            if (MeleeWeapon == null || !_animateble) {
                 return;
             }
 

@@ -35,10 +35,10 @@ namespace TPC_Controller.DZInteractiveObject {
                     TPCGlobalEventSystem.OnDamage(_damag, SubmessiveObject);
 
                 foreach (Interaction interaction in SubmessiveObject.ActiveInteractions) {
-                    // If already reacting to damage, this one expires on its first Update instead
-                    // of stacking reactions.
+                    // If already reacting to damage, this one ends as it starts instead of stacking
+                    // reactions, and leaves the running reaction's animation alone.
                     if (interaction is DamageInteraction && interaction.SubmessiveObject == SubmessiveObject) {
-                        _timeForExit = 0;
+                        _breakOnStart = true;
                         return;
                     }
                 }
@@ -83,6 +83,8 @@ namespace TPC_Controller.DZInteractiveObject {
         /// All setup happens in the constructor, since blocks and reactions must apply at creation.
         /// </summary>
         protected override void VirtualStart() {
+            if (_breakOnStart)
+                Break();
         }
 
         public override void Update(float deltaTime) {

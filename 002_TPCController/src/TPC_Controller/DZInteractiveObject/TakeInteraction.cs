@@ -40,9 +40,8 @@ namespace TPC_Controller.DZInteractiveObject {
             }
 
             Vector3 targetPos = (SubmessiveObject as TakebleObject).ObjTransform.position;
-            // Projection onto the plane through the world origin, not the character, so the height
-            // along up is dropped.
-            targetPos = Vector3.ProjectOnPlane(targetPos, _masterData.TransformTPC.up);
+            // Projection onto the plane through the character, so the height along up is dropped.
+            targetPos = _masterData.TransformTPC.position + Vector3.ProjectOnPlane(targetPos - _masterData.TransformTPC.position, _masterData.TransformTPC.up);
 
             Vector3 diff = targetPos - _masterData.TransformTPC.position;
             // Walks to one unit short of the object, facing it; the take completes from the move

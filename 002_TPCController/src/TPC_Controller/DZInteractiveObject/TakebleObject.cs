@@ -73,6 +73,7 @@ namespace TPC_Controller.DZInteractiveObject
                         // The handler is attached only for this call, since init mode connects
                         // synchronously.
                         tib.OnTakeObject += OnTakeObject;
+                        _human = human;
                         tib.StartInteraction(human, initMode);
                         tib.OnTakeObject -= OnTakeObject;
                         return true;    

@@ -29,8 +29,10 @@ namespace TPC_Controller.UI
 
 		protected override void BtnDown(PointerEventData data)
 		{
-			// TPCHuman is not null-checked here; BtnDown assumes Update has already enabled the
-			// button only when the human exists.
+			if (TPCStaticActionListner.TPCHuman == null)
+			{
+				return;
+			}
 			if (TPCStaticActionListner.TPCHuman.Actions.Attacks.StartPrepering != null)
 			{
 				TPCStaticActionListner.TPCHuman.Actions.Attacks.StartPrepering.StartAction(null);
