@@ -1,4 +1,4 @@
-// Unity engine stand-in: the host's frame loop (DESIGN.md 3.1) and the objects' life cycle.
+// Unity engine stand-in: the host's frame loop and the objects' life cycle.
 using System;
 using System.Collections;
 using System.Collections.Generic;

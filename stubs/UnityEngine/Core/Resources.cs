@@ -1,4 +1,4 @@
-// Unity engine stand-in: assets. Resources.Load reads the JSON form of an asset (DESIGN.md 3.3) from Resources/ beside
+// Unity engine stand-in: assets. Resources.Load reads the JSON form of an asset from Resources/ beside
 // the program; JsonUtility.FromJsonOverwrite sets a scene object's fields the same way.
 using System;
 using System.Collections;

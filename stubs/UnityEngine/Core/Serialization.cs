@@ -1,4 +1,4 @@
-// Unity engine stand-in: which fields Unity serializes, and Instantiate's copy of a hierarchy (DESIGN.md 3.2).
+// Unity engine stand-in: which fields Unity serializes, and Instantiate's copy of a hierarchy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
