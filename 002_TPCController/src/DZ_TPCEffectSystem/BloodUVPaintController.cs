@@ -69,15 +69,15 @@ namespace DZ_TPCEffectSystem
                     _decals[UnityEngine.Random.Range(0, _decals.Length)]);
             }
 
-            BloodUVPaintAutoRestore r = go.GetComponent<BloodUVPaintAutoRestore>();
-            if (r == null)
+            BloodUVPaintAutoRestore autoRestore = go.GetComponent<BloodUVPaintAutoRestore>();
+            if (autoRestore == null)
             {
-                r = go.AddComponent<BloodUVPaintAutoRestore>();
-                r._restore = _restore;
+                autoRestore = go.AddComponent<BloodUVPaintAutoRestore>();
+                autoRestore._restore = _restore;
             }
             else
             {
-                r.index = 0;
+                autoRestore.index = 0;
             }
         }
     }

@@ -25,24 +25,24 @@ namespace DZ_TPCEffectSystem
 
         private void OnDamage(DamageParameters damag, InteractiveObject reciver)
         {
-            Transform tmpSpark = _blood[0];
+            Transform bloodPrefab = _blood[0];
             // Blood size steps by damage: 5 or more uses entry 0, 3 to 5 uses entry 1, and below 3
             // uses entry 2; _blood needs at least three entries.
             if (damag.Value < 5)
             {
-                tmpSpark = _blood[1];
+                bloodPrefab = _blood[1];
             }
             if (damag.Value < 3)
             {
-                tmpSpark = _blood[2];
+                bloodPrefab = _blood[2];
             }
             // The forward assignment sets the final facing, opposite to the damage vector.
-            Transform bl = Instantiate(tmpSpark, damag.Point, Quaternion.AngleAxis(0, -damag.Vector));
-            bl.forward = -damag.Vector;
+            Transform blood = Instantiate(bloodPrefab, damag.Point, Quaternion.AngleAxis(0, -damag.Vector));
+            blood.forward = -damag.Vector;
             if (reciver is Human h && h.Data.AnimatorTPC != null)
             {
                 // Parented to the spine so the blood follows the body.
-                bl.SetParent(h.Data.AnimatorTPC.GetBoneTransform(HumanBodyBones.Spine));
+                blood.SetParent(h.Data.AnimatorTPC.GetBoneTransform(HumanBodyBones.Spine));
             }
         }
 

@@ -6,7 +6,7 @@ namespace TPC_Controller
     public class CameraTurner : MonoBehaviour
     {
         private const string _horizontalInput = "Mouse X";
-        private const string _horizontalInput2 = "Horizontal";
+        private const string _horizontalAxisInput = "Horizontal";
 
         /// <summary>
         /// Turns the camera with input when there is no look target, and otherwise turns toward the
@@ -34,7 +34,7 @@ namespace TPC_Controller
             }
             if (_userController.LookTarget == null)
             {
-                float horInp = CrossPlatformInputManager.GetAxis(_horizontalInput2);
+                float horInp = CrossPlatformInputManager.GetAxis(_horizontalAxisInput);
                 // The keyboard axis has a 0.4 dead zone and sensitivity is applied to it alone;
                 // mouse X is added unscaled.
                 if (Mathf.Abs(horInp) <= 0.4f)

@@ -20,7 +20,7 @@ namespace TPC_Controller
 		private const string _verticalInput = "Vertical";
 		private bool _needInit = true;
 		private const float _prefDistForLookMode = 1.8f;
-		private const float _sicaityForLookMode = 0.5f;
+		private const float _toleranceForLookMode = 0.5f;
 		private float timeStampForClearLookTarget = 0;
 		private float _valueTurn = float.NegativeInfinity;
 		private const string _inputHorizontal = "Horizontal";
@@ -125,7 +125,7 @@ namespace TPC_Controller
 			_actionMoveInput.TurnAxis = _valueTurn;
 
 			//Forward
-			if (Mathf.Abs (directionToLookTarget.z - _prefDistForLookMode) > _sicaityForLookMode) {
+			if (Mathf.Abs (directionToLookTarget.z - _prefDistForLookMode) > _toleranceForLookMode) {
 				// Beyond a 0.5 dead band around 1.8 units, the forward axis is proportional to the
 				// error. For example, z = 3.8 gives (3.8 - 1.8) / 2 = 1, clamped to 0.8.
 				_actionMoveInput.ForwardAxis = Mathf.Clamp((directionToLookTarget.z - _prefDistForLookMode) / 2, -0.4f, 0.8f);
@@ -146,9 +146,9 @@ namespace TPC_Controller
 			_valueStrafe = 0;
 			_actionMoveInput.StrafeAxis = _valueStrafe;
 
-			Vector3 directionToLookTarget1 = Data.LookTarget.position - Data.TPC_Transform.position;
+			Vector3 toLookTarget = Data.LookTarget.position - Data.TPC_Transform.position;
 			// Any layer-1 collider between the character and the target breaks the lock.
-			if (Physics.Raycast (Data.TPC_Transform.position + Data.TPC_Transform.up, directionToLookTarget1.normalized, directionToLookTarget1.magnitude, 1))
+			if (Physics.Raycast (Data.TPC_Transform.position + Data.TPC_Transform.up, toLookTarget.normalized, toLookTarget.magnitude, 1))
 			{
 				Data.LookTarget = null;
 			}
@@ -215,13 +215,13 @@ namespace TPC_Controller
 			// or inside the auto-turn window.
 			if (_verticalValue != 0 || (_valueStrafe != 0 && !float.IsNegativeInfinity(_valueStrafe) || _timeToAutoTurn > 0))
 			{
-				Vector3 worldForward = Camera.main.transform.InverseTransformDirection(Data.TPC_Transform.forward);
-				if (worldForward.z > 0)
+				Vector3 forwardInCamera = Camera.main.transform.InverseTransformDirection(Data.TPC_Transform.forward);
+				if (forwardInCamera.z > 0)
 				{
 					// Doubling the camera-space x makes the turn stronger for small misalignments.
-					turnValue = -worldForward.x * 2;
+					turnValue = -forwardInCamera.x * 2;
 				}
-				else if (worldForward.x > 0)
+				else if (forwardInCamera.x > 0)
 				{
 					turnValue = -1;
 				}

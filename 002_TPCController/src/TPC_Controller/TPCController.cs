@@ -10,7 +10,7 @@ namespace TPC_Controller {
     #region [Fields]
     TPCAbstractAbility _currentState;
 
-    List<ITPCActionsHandler> _ai = new List<ITPCActionsHandler>();
+    List<ITPCActionsHandler> _handlers = new List<ITPCActionsHandler>();
     List<TPCAbstractAction> _avalibleActions = new List<TPCAbstractAction>();
     #endregion
 
@@ -18,7 +18,7 @@ namespace TPC_Controller {
     #region [Methods]
     public void AddHandler(ITPCActionsHandler handler)
     {
-      _ai.Add(handler);
+      _handlers.Add(handler);
       // A late handler is replayed the actions already published, so the order of registration
       // does not matter.
       foreach (var act in _avalibleActions) handler.AddTPCAction(act);
@@ -26,7 +26,7 @@ namespace TPC_Controller {
 
     public void RemoveHandler(ITPCActionsHandler handler)
     {
-      _ai.Remove(handler);
+      _handlers.Remove(handler);
     }
     public void Init() { Awake(); }
 
@@ -47,13 +47,13 @@ namespace TPC_Controller {
 
     void AddTPCAction(TPCAbstractAction action)
     {
-      foreach (var ai in _ai) ai.AddTPCAction(action);
+      foreach (var handler in _handlers) handler.AddTPCAction(action);
       _avalibleActions.Add(action);
     }
 
     void RemoveTPCAction(TPCAbstractAction action)
     {
-      foreach (var ai in _ai) ai.RemoveTPCAction(action);
+      foreach (var handler in _handlers) handler.RemoveTPCAction(action);
       _avalibleActions.Remove(action);
     }
 

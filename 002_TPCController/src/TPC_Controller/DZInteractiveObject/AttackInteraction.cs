@@ -205,9 +205,9 @@ namespace TPC_Controller.DZInteractiveObject {
                         MasterObject.ObjTransform.Rotate(MasterObject.ObjTransform.up, Vector3.Angle(t_target.normalized, Vector3.forward) * (t_target.x > 0 ? 1 : -1));
 
                         Vector3 directionToTarget = (targetEnemi.position - MasterObject.ObjTransform.position).normalized;
-                        Human directionOther = InteractiveObject.Get(targetEnemi) as Human;
-                        if (directionOther != null) {
-                            new DamageInteraction(this, new DamageParameters(MasterObject, _meleeWeapon.AttackPower * _powerMultiplier, directionToTarget, directionOther.Data.AnimatorTPC.GetBoneTransform(HumanBodyBones.Spine).position), MasterObject as Human, directionOther).Start();
+                        Human targetHuman = InteractiveObject.Get(targetEnemi) as Human;
+                        if (targetHuman != null) {
+                            new DamageInteraction(this, new DamageParameters(MasterObject, _meleeWeapon.AttackPower * _powerMultiplier, directionToTarget, targetHuman.Data.AnimatorTPC.GetBoneTransform(HumanBodyBones.Spine).position), MasterObject as Human, targetHuman).Start();
                         }
                     }
                 }

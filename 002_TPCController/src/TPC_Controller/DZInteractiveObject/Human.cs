@@ -32,11 +32,11 @@ public class Human : InteractiveObject
         _actions = new ActionContainerCollection(ObjTransform);
 
         /// Получить точки, в которых можно оружия
-        foreach (var t in character.GetComponentsInChildren<TakingTypePivot>())
+        foreach (var pivot in character.GetComponentsInChildren<TakingTypePivot>())
         {
             // Each taking type may be marked only once per character: Dictionary.Add throws on a
             // duplicate key.
-            _posiblesToTake.Add(t.TakeType, t.transform);            
+            _posiblesToTake.Add(pivot.TakeType, pivot.transform);            
         }
 
         _data = data;
@@ -221,7 +221,7 @@ public class Human : InteractiveObject
     /// </summary>
     public override List<Interaction> GetPosibleInteractions(InteractiveObject interactiveObject)
     {
-        List<Interaction> r = new List<Interaction>();
+        List<Interaction> result = new List<Interaction>();
 
         List<TakingTypes> onInteractionNow = new List<TakingTypes>();
         // Список всех TakingType'ов - куда можно что-то взять из Inteactions                        
@@ -230,7 +230,7 @@ public class Human : InteractiveObject
             {
                 if (i is TakeInteraction)
                 {
-                    return r; // Если до этого уже выполняем действие по взятию объекта в какую либо точку - ничего другого вернвть не можем
+                    return result; // Если до этого уже выполняем действие по взятию объекта в какую либо точку - ничего другого вернвть не можем
                 }
                 else if (i is HoldInteraction)
                 {
@@ -259,18 +259,18 @@ public class Human : InteractiveObject
             {
                 // The none taking type stands for drop and is offered even when every point is
                 // busy.
-                r.Add(new TakeInteraction(_data, TakingTypes.none, this, to));
+                result.Add(new TakeInteraction(_data, TakingTypes.none, this, to));
             }
 
             foreach (var place in this.PosiblesToTake.Keys)
             {
                 if (onInteractionNow.Contains(place)) continue;
 
-                if (to.ChecPosibleToTake(this, place)) r.Add(new TakeInteraction(_data, place, this, to));
+                if (to.ChecPosibleToTake(this, place)) result.Add(new TakeInteraction(_data, place, this, to));
             }
         }
 
-        return r;
+        return result;
     }
 
 

@@ -100,12 +100,12 @@ namespace TPC_Controller.DZInteractiveObject
             if (_human == null || _human.StopStack.Count > 0) return;
             if (_startStack.Count > 0)
             {
-                var c = _startStack.Pop();
-                foreach (var d in c.GetTargets())
+                var interactionObject = _startStack.Pop();
+                foreach (var target in interactionObject.GetTargets())
                 {
                     // Every target effector of the popped interaction starts together; the final
                     // true lets a running interaction on that effector be interrupted.
-                    _human.Interaction_System.StartInteraction(d.effectorType, c, true);
+                    _human.Interaction_System.StartInteraction(target.effectorType, interactionObject, true);
                 }
             }            
         }
@@ -200,13 +200,13 @@ namespace TPC_Controller.DZInteractiveObject
 
         private void SwitchPhysic(bool isOn)
         {
-            foreach (var a in _root.GetComponentsInChildren<Rigidbody>())
+            foreach (var body in _root.GetComponentsInChildren<Rigidbody>())
             {
-                a.isKinematic = !isOn;
+                body.isKinematic = !isOn;
             }
-            foreach (var a in _root.GetComponentsInChildren<Collider>())
+            foreach (var collider in _root.GetComponentsInChildren<Collider>())
             {
-                a.enabled = isOn;
+                collider.enabled = isOn;
             }
         }
 
@@ -274,13 +274,13 @@ namespace TPC_Controller.DZInteractiveObject
                 && _takingType != TakingTypes.inLeftHand
                 && _takingType != TakingTypes.none)
             {
-                Transform p;
-                // If the key is missing, p is null and the targets end up at the scene root with
+                Transform bodyPoint;
+                // If the key is missing, bodyPoint is null and the targets end up at the scene root with
                 // the stored local offsets treated as world values.
-                _human.PosiblesToTake.TryGetValue(_takingType, out p);
+                _human.PosiblesToTake.TryGetValue(_takingType, out bodyPoint);
 
 
-                _baseInteraction.targetsRoot.SetParent(p, true);
+                _baseInteraction.targetsRoot.SetParent(bodyPoint, true);
 
                 _baseInteraction.targetsRoot.localPosition = _interactionTargetDefLocalPosition;
                 _baseInteraction.targetsRoot.localEulerAngles = _interactionTargetDefLocalAngles;                

@@ -40,13 +40,13 @@ namespace TPC_Controller.DZInteractiveObject
             }
 
 
-            foreach (var a in ObjTransform.GetComponentsInChildren<TakeInteractionBuilder>())
+            foreach (var builder in ObjTransform.GetComponentsInChildren<TakeInteractionBuilder>())
             {
-                if (a.AvalibleFromTakingType == currentTakingType && a.TakingType == type)
+                if (builder.AvalibleFromTakingType == currentTakingType && builder.TakingType == type)
                 {
                     // The first matching builder is remembered, and StartTakeInteraction uses it
                     // right after this check succeeds.
-                    _lastTakeInteractionBuilder = a;
+                    _lastTakeInteractionBuilder = builder;
                     return true;
                 }
             }
