@@ -29,7 +29,7 @@ public class BloodUVPaint : MonoBehaviour
     {
 
         // Fills the reusable list with this particle system's collisions against the object.
-        int safeLength = m_ParticleSystem.GetCollisionEvents(other, m_CollisionEvents);
+        m_ParticleSystem.GetCollisionEvents(other, m_CollisionEvents);
 
         if (m_CollisionEvents.Count > 0)
         {
@@ -39,7 +39,7 @@ public class BloodUVPaint : MonoBehaviour
             Debug.Log( m_CollisionEvents[0].normal );
 
             // Only the first collision is used; the decal is placed one unit along its normal.
-            GameObject paintTarget = (m_CollisionEvents[0].colliderComponent as Component).gameObject;
+            GameObject paintTarget = m_CollisionEvents[0].colliderComponent.gameObject;
 
             Vector3 position = m_CollisionEvents[0].intersection + m_CollisionEvents[0].normal;
 

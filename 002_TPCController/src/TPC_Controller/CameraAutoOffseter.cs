@@ -146,8 +146,7 @@ namespace TPC_Controller
                 _currentMode = mode;
             }
             // Runs even when the mode is unchanged, so _targetOffset is set the first time.
-            CameraOffsetParameters offset = _offsetsDict[mode];
-            _targetOffset = offset.offsetSemple;
+            _targetOffset = _offsetsDict[mode].offsetSemple;
         }
 
         /// <summary>

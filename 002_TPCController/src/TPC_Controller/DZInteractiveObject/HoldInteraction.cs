@@ -30,7 +30,7 @@ namespace TPC_Controller.DZInteractiveObject {
             foreach (Interaction interaction in MasterObject.ActiveInteractions) {
                 // Moving an object between slots breaks its hold in the other slot, so it is held
                 // in one slot at a time.
-                if (interaction.SubmessiveObject == SubmessiveObject && interaction is HoldInteraction && (interaction as HoldInteraction).TakingType != (TakingType)) {
+                if (interaction.SubmessiveObject == SubmessiveObject && interaction is HoldInteraction && (interaction as HoldInteraction).TakingType != TakingType) {
                     interaction.Break();
                 }
             }

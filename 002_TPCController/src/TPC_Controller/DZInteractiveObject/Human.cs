@@ -207,8 +207,7 @@ public class Human : InteractiveObject
     public Interaction[] GetPosibleInteractionsOnVisible()
     {
         List<Interaction> all = new List<Interaction>();
-        var visInt = GetVisible();
-        foreach (var io in visInt)
+        foreach (var io in GetVisible())
         {
             all.AddRange(GetPosibleInteractions(io));
         }

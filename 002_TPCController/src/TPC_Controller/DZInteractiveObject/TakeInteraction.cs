@@ -39,7 +39,7 @@ namespace TPC_Controller.DZInteractiveObject {
                 }
             }
 
-            Vector3 targetPos = (SubmessiveObject as TakebleObject).ObjTransform.position;
+            Vector3 targetPos = SubmessiveObject.ObjTransform.position;
             // Projection onto the plane through the character, so the height along up is dropped.
             targetPos = _masterData.TransformTPC.position + Vector3.ProjectOnPlane(targetPos - _masterData.TransformTPC.position, _masterData.TransformTPC.up);
 

@@ -109,9 +109,9 @@ namespace TPC_Controller.DZInteractiveObject
             
             foreach (var i in ActiveInteractions)
             {
-                if (i is TakeInteraction && (i as TakeInteraction).SubmessiveObject == this)
+                if (i is TakeInteraction && i.SubmessiveObject == this)
                 {
-                    (i as TakeInteraction).Break();
+                    i.Break();
                     return;
                 }
             }
