@@ -18,7 +18,7 @@ namespace iRobi
         }
 
         private static float _size = 1f;
-        private static Color _color = new Color(1, 1, 1, 1);
+        private static Color _color = Color.white;
 
         public static readonly List<Paint> Painted = new List<Paint>();
 

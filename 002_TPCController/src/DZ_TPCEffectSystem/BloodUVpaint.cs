@@ -34,7 +34,7 @@ public class BloodUVPaint : MonoBehaviour
         if (m_CollisionEvents.Count > 0)
         {
 
-            iRobi.UVPaint.DecalColor(new Color(1, 1, 1, 1));
+            iRobi.UVPaint.DecalColor(Color.white);
 
             Debug.Log( m_CollisionEvents[0].normal );
 
