@@ -30,8 +30,8 @@ namespace TPC_Controller
 			var cloth = Object.Instantiate (clothPrefab, character, false);
 			cloth.name = _dressedClothName;
 			if (material != null) {
-				foreach (var r in cloth.GetComponentsInChildren<Renderer> ())
-					r.material = material;
+				foreach (var renderer in cloth.GetComponentsInChildren<Renderer> ())
+					renderer.material = material;
 			}
 		}
 	}

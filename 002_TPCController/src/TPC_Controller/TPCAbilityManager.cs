@@ -19,18 +19,18 @@ namespace TPC_Controller
 
 		public override void OnStart ()
 		{
-			foreach (var a in _abilities) {
-				a.OnActionAddedDelegate = action => OnActionAddedDelegate (action);
-				a.OnActionRemovedDelegate = action => OnActionRemovedDelegate (action);
-				a.OnStart ();
+			foreach (var ability in _abilities) {
+				ability.OnActionAddedDelegate = action => OnActionAddedDelegate (action);
+				ability.OnActionRemovedDelegate = action => OnActionRemovedDelegate (action);
+				ability.OnStart ();
 			}
 		}
 
 		public override void OnFixedUpdate (float deltaTime)
 		{
 			_human.Update (deltaTime);
-			foreach (var a in _abilities)
-				a.OnFixedUpdate (deltaTime);
+			foreach (var ability in _abilities)
+				ability.OnFixedUpdate (deltaTime);
 		}
 	}
 }

@@ -81,10 +81,10 @@ namespace TPC_Controller
 		private void MoveBy (Transform body, Vector3 step)
 		{
 			Vector3 next = body.position + step;
-			foreach (var c in Physics.OverlapSphere (next + body.up, _bodyRadius, 1 << body.gameObject.layer)) {
-				var other = InteractiveObject.Get (c.transform) as Human;
+			foreach (var collider in Physics.OverlapSphere (next + body.up, _bodyRadius, 1 << body.gameObject.layer)) {
+				var other = InteractiveObject.Get (collider.transform) as Human;
 				if (other != null && other != _human && other.Data.AbilityActivData.IsAlive
-				    && (c.transform.position - next).sqrMagnitude < (c.transform.position - body.position).sqrMagnitude)
+				    && (collider.transform.position - next).sqrMagnitude < (collider.transform.position - body.position).sqrMagnitude)
 					return;
 			}
 			body.position = next;

@@ -132,7 +132,7 @@ namespace UnityEngine
             }
         }
 
-        static float F(JsonElement a, int i) { return a.GetArrayLength() > i ? a[i].GetSingle() : 0f; }
+        static float FloatAt(JsonElement array, int i) { return array.GetArrayLength() > i ? array[i].GetSingle() : 0f; }
 
         internal static object Convert(JsonElement v, Type t, GameObject root)
         {
@@ -142,10 +142,10 @@ namespace UnityEngine
             if (t == typeof(bool)) return v.GetBoolean();
             if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString()) : Enum.ToObject(t, v.GetInt64());
             if (t.IsPrimitive) return System.Convert.ChangeType(v.GetDouble(), t, System.Globalization.CultureInfo.InvariantCulture);
-            if (t == typeof(Vector3)) return new Vector3(F(v, 0), F(v, 1), F(v, 2));
-            if (t == typeof(Vector2)) return new Vector2(F(v, 0), F(v, 1));
-            if (t == typeof(Quaternion)) return Quaternion.Euler(F(v, 0), F(v, 1), F(v, 2));
-            if (t == typeof(Color)) return new Color(F(v, 0), F(v, 1), F(v, 2), v.GetArrayLength() > 3 ? F(v, 3) : 1f);
+            if (t == typeof(Vector3)) return new Vector3(FloatAt(v, 0), FloatAt(v, 1), FloatAt(v, 2));
+            if (t == typeof(Vector2)) return new Vector2(FloatAt(v, 0), FloatAt(v, 1));
+            if (t == typeof(Quaternion)) return Quaternion.Euler(FloatAt(v, 0), FloatAt(v, 1), FloatAt(v, 2));
+            if (t == typeof(Color)) return new Color(FloatAt(v, 0), FloatAt(v, 1), FloatAt(v, 2), v.GetArrayLength() > 3 ? FloatAt(v, 3) : 1f);
             if (t == typeof(LayerMask)) return (LayerMask)v.GetInt32();
             if (t.IsArray)
             {

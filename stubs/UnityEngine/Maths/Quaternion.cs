@@ -11,7 +11,7 @@ namespace UnityEngine
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
-        Quaternion Q => x == 0f && y == 0f && z == 0f && w == 0f ? identity : this;
+        Quaternion OrIdentity => x == 0f && y == 0f && z == 0f && w == 0f ? identity : this;
 
         public Quaternion normalized
         {
@@ -22,7 +22,7 @@ namespace UnityEngine
         {
             get
             {
-                Quaternion q = Q.normalized;
+                Quaternion q = OrIdentity.normalized;
                 double m02 = 2.0 * (q.x * q.z + q.w * q.y), m22 = 1.0 - 2.0 * (q.x * q.x + q.y * q.y), m12 = 2.0 * (q.y * q.z - q.w * q.x);
                 double m10 = 2.0 * (q.x * q.y + q.w * q.z), m11 = 1.0 - 2.0 * (q.x * q.x + q.z * q.z);
                 double cx = Math.Sqrt(m10 * m10 + m11 * m11), ax = Math.Atan2(-m12, cx), ay, az;
@@ -73,25 +73,25 @@ namespace UnityEngine
             return AngleAxis(angle, axis);
         }
 
-        public static Quaternion Inverse(Quaternion q) { q = q.Q; return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+        public static Quaternion Inverse(Quaternion q) { q = q.OrIdentity; return new Quaternion(-q.x, -q.y, -q.z, q.w); }
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         public static float Angle(Quaternion a, Quaternion b)
         {
-            float d = Math.Min(Math.Abs(Dot(a.Q.normalized, b.Q.normalized)), 1f);
+            float d = Math.Min(Math.Abs(Dot(a.OrIdentity.normalized, b.OrIdentity.normalized)), 1f);
             return d > 1f - 1e-6f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
         }
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
         {
-            a = a.Q; b = b.Q;
+            a = a.OrIdentity; b = b.OrIdentity;
             float sb = Dot(a, b) < 0f ? -t : t, sa = 1f - t;
             return new Quaternion(a.x * sa + b.x * sb, a.y * sa + b.y * sb, a.z * sa + b.z * sb, a.w * sa + b.w * sb).normalized;
         }
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
         {
-            a = a.Q.normalized; b = b.Q.normalized;
+            a = a.OrIdentity.normalized; b = b.OrIdentity.normalized;
             double d = Dot(a, b), sgn = 1;
             if (d < 0) { d = -d; sgn = -1; }
             if (d > 0.9995) return LerpUnclamped(a, b, t);
@@ -106,17 +106,17 @@ namespace UnityEngine
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
-            a = a.Q; b = b.Q;
+            a = a.OrIdentity; b = b.OrIdentity;
             return new Quaternion(a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
                 a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x, a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         }
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            q = q.Q;
+            q = q.OrIdentity;
             Vector3 u = new Vector3(q.x, q.y, q.z), t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a.Q, b.Q) > 1f - 1e-6f;
+        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a.OrIdentity, b.OrIdentity) > 1f - 1e-6f;
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
